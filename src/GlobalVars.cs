@@ -48,6 +48,10 @@ namespace USB_COM_Phase_2
         /// </summary>
         public static int buttonValue = 0;
         /// <summary>
+        /// Dialog answers as stored in buttonValue; Yes/Save and No/SaveAs share a value.
+        /// </summary>
+        public enum choiceClicked { none = 0, Yes = 1, Save = 1, No = 2, SaveAs = 2, Discard = 3 };
+        /// <summary>
         /// Set to 1 by the warning dialog when it loses focus before any button was chosen.
         /// </summary>
         public static int opCancelled = 0; // op cancelled

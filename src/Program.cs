@@ -14,8 +14,8 @@ namespace USB_COM_Phase_2
         static int Main (string[] args)
         {
             // Any argument means a command-line run, so output goes to the parent console instead
-            // of none.
-            if (args.Length > 0)
+            // of none. kernel32 exists only on Windows.
+            if (args.Length > 0 && Environment.OSVersion.Platform == PlatformID.Win32NT)
                 AttachConsole(ATTACH_PARENT_PROCESS);
 
             Application.EnableVisualStyles();

@@ -639,23 +639,6 @@ namespace USB_COM_Phase_2
 
         }
 
-        #region USB Communicator Phase 2 Control Panel Constants
-
-        /// <summary>
-        /// Fixed numeric codes shared across the form. They are public constants, so callers
-        /// compile their values in, and a change needs those callers rebuilt.
-        /// </summary>
-        public const Int32 TD = 32;
-        public const Int32 RC = 33;
-        public const Int32 UI = 80;
-        public const Int32 AO = 96;
-        public const Int32 FO = 112;
-        public const Int32 prTS = 145;
-        public const Int32 prUI = 148;
-        public const Int32 prDO = 153;
-
-        #endregion
-
         #region USB Communicator Phase 2 Control Panel Controls
 
         /// <summary>

@@ -11,56 +11,7 @@ namespace USB_COM_Phase_2
 {
 	public partial class USB_Communicator_Phase_2 : Form
 	{
-        private System.ComponentModel.IContainer components;
 		private CommunicationManager comm = new CommunicationManager();
-		private System.Windows.Forms.Timer timer1;
-        private System.Windows.Forms.TabControl tabControl;
-        private System.Windows.Forms.TabPage UserPage;
-        private System.Windows.Forms.TabPage ExpertPage;
-        private System.Windows.Forms.RichTextBox rtbSH;
-        private System.Windows.Forms.GroupBox appInfoGB;
-        private System.Windows.Forms.TextBox appInfoDescTextBox;
-		private System.Windows.Forms.Label appInfoDescLabel;
-        private System.Windows.Forms.TextBox appInfoNumberTextBox;
-        private System.Windows.Forms.Label appInfoNumberLabel;
-		private System.Windows.Forms.TextBox appInfoNameTextBox;
-		private System.Windows.Forms.Label appInfoNameLabel;
-		private System.Windows.Forms.Label PBMLabel;
-		private System.Windows.Forms.Label PBValLabel;
-        private System.Windows.Forms.GroupBox fileEditorGB;
-		private System.Windows.Forms.RichTextBox rtb;
-		private System.Windows.Forms.TextBox CDtextBox;
-		private System.Windows.Forms.TextBox LFtextBox;
-		private System.Windows.Forms.Label CDlabel;
-		private System.Windows.Forms.Label filePFlabel;
-		private System.Windows.Forms.Label Help;
-		private System.Windows.Forms.Label processLabel;
-		private System.Windows.Forms.TextBox statusTextBox;
-		private System.Windows.Forms.Button quitBtn;
-		private System.Windows.Forms.GroupBox processGB;
-		private System.Windows.Forms.Label STLabel;
-		private System.Windows.Forms.ComboBox cboST;
-		private System.Windows.Forms.ProgressBar progressBar;
-		private System.Windows.Forms.Button processWriteBtn;
-		private System.Windows.Forms.Button processReadBtn;
-		private System.Windows.Forms.GroupBox portGB;
-		private System.Windows.Forms.ComboBox cboPort;
-		private System.Windows.Forms.GroupBox fileGB;
-		private System.Windows.Forms.Button fileSaveAsBtn;
-		private System.Windows.Forms.Button fileOpenBtn;
-		private System.Windows.Forms.Button fileSaveBtn;
-		private System.Windows.Forms.Button userModeWriteBtn;
-        private System.Windows.Forms.Button userModeReadBtn;
-        private System.Windows.Forms.Label userModeHelp;
-        private System.Windows.Forms.ProgressBar userProgressBar;
-		private System.Windows.Forms.Label userStatuslabel;
-		private System.Windows.Forms.Label userStatusValueLabel;
-		private System.Windows.Forms.Label userModeAppNameLabel;
-		private System.Windows.Forms.Label userModeAppDescLabel;
-		private System.Windows.Forms.Label userModeAppNumLabel;
-		private System.Windows.Forms.RichTextBox rtbIni;
-		private System.Windows.Forms.Label userModeConnectedDeviceLabel;
-        private System.Windows.Forms.Timer timer2;
 
         // communication commands
         public const int DISCOVERY = 0x00; // class = 0x00, cmd = 0x00
