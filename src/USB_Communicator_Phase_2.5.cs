@@ -1658,6 +1658,8 @@ namespace USB_COM_Phase_2
             else
             {
                 createBlankIni(iniFileLocation);
+                // a first start tests the ports from the blank file as later starts do
+                loadIniFile();
                 return -1;
             }
 
