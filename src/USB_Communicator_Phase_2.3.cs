@@ -1284,9 +1284,9 @@ namespace USB_COM_Phase_2
                     }
                     if (readError == 0)
                     {
-                        // The request for the next parameter is sent before the index is compared.
-                        // The frame therefore carries the current index, and the index is
-                        // incremented afterwards.
+                        // The index is incremented first, as for UI and CO, so the frame asks for
+                        // the next parameter.
+                        readCommandsIndex++;
                         if (readCommandsIndex < 16)
                             comm.WriteData("01 08 03 90 01 0" + Convert.ToString(readCommandsIndex,
                                 16).ToUpper());
@@ -1296,9 +1296,7 @@ namespace USB_COM_Phase_2
                         responsePending = 1;
                         // UP is finished once the index has reached nofUPpar. The read then moves
                         // on to UI.
-                        if (readCommandsIndex != nofUPpar)
-                            readCommandsIndex++;
-                        else
+                        if (readCommandsIndex == nofUPpar)
                         {
                             headerPrinted = 0;
                             if (readRuntimeInProgress == 1)
@@ -1408,7 +1406,8 @@ namespace USB_COM_Phase_2
                             }
                             responsePending = 1;
 
-                            // Once every input item has been read, the read moves on to alarms.
+                            // Once every input item has been read, the read moves on to alarms,
+                            // or to loops when the device has none.
                             if (itemNumber > (nofUI + nofVI))
                             {
                                 headerPrinted = 0;
@@ -1456,7 +1455,10 @@ namespace USB_COM_Phase_2
                                 readCommandsIndex = 0;
                                 itemNumber = 1;
                                 uiExec = 0;
-                                comm.WriteData("01 08 03 95 01 00");
+                                if (nofAL > 0)
+                                    comm.WriteData("01 08 03 95 01 00");
+                                else
+                                    comm.WriteData("01 08 03 92 01 00");
                                 responsePending = 1; //read all Alarm section set points (loop 0)
                             }
                         }
@@ -2184,141 +2186,7 @@ namespace USB_COM_Phase_2
                                 }
                                 else
                                 {
-                                    if (readRuntimeInProgress == 1)
-                                    {
-                                        if ((readComplexStage != 4) ||
-                                            (writeComplexStage == 1))
-                                        {
-                                            statusTextBox.Text = "Read Runt. Completed";
-                                        }
-                                        else if (cboST.SelectedIndex == 1)
-                                        {
-                                            statusTextBox.Text = "Read Def. Completed";
-                                        }
-                                        else if (cboST.SelectedIndex >= 2)
-                                        {
-                                            statusTextBox.Text = "Read ExtMem" +
-                                                nofExtMemSlot.ToString() + " Completed";
-                                        }
-                                    }
-                                    else if (readDefaultInProgress == 1)
-                                    {
-                                        statusTextBox.Text = "Read Def. Completed";
-                                    }
-                                    else if (readExtMemInProgress == 1)
-                                    {
-                                        statusTextBox.Text = "Read ExtMem" +
-                                            nofExtMemSlot.ToString() + " Completed";
-                                    }
-                                    userStatusValueLabel.Text = statusTextBox.Text;
-                                    // In the live runtime view, the finished text is copied into
-                                    // the main editor and coloured. Colouring is skipped in
-                                    // complex read stages 4 and 5 and in write stage 1, because
-                                    // that text is intermediate.
-                                    if (readRuntimeInProgress == 1)
-                                    {
-                                        if (rtbShow == 1)
-                                        {
-                                            if ((readComplexInProgress == 0) && 
-                                                (writeComplexInProgress == 0))
-                                            {
-                                                statusTextBox.BackColor = Color.LightGreen;
-                                            }
-                                            GlobalVars.dontRunTextColorChanger = true;
-                                            string tempString21 = rtbSH.Text;
-                                            rtbSH.Text = "";
-                                            tempString21 += responseString.ToString();
-                                            rtbSH.Text = tempString21;
-                                            rtb.Text = rtbSH.Text;
-                                            GlobalVars.dontRunTextColorChanger = false;
-                                            if ((readComplexStage != 4) &&
-                                                (readComplexStage != 5) &&
-                                                (writeComplexStage != 1))
-                                            {
-                                                textColorChange();
-                                            }
-                                            // The slot contents read in stage 4 are complete.
-                                            // Stage 5 writes the runtime backup back.
-                                            if ((readComplexInProgress == 1) && (readComplexStage == 4))
-                                            {
-                                                readComplexStage = 5;
-                                                readComplexStageExecuted = 0;
-                                            }
-                                        }
-                                        else if (readRuntimeInProgress == 1)
-                                        {
-                                            tempString.Append(responseString);
-                                            // The first runtime read of a complex sequence is the
-                                            // backup of runtime memory. It is kept in tempString1
-                                            // so it can be restored later.
-                                            if (readComplexInProgress == 1)
-                                            {
-                                                if (readComplexStage == 1)
-                                                {
-                                                    tempString1 = tempString.ToString();
-                                                    readComplexStage = 2;
-                                                    readComplexStageExecuted = 0;
-                                                }
-                                            }
-                                            else if ((writeComplexInProgress == 1) &&
-                                                (writeComplexStage == 1))
-                                            {
-                                                tempString1 = tempString.ToString();
-                                                writeComplexStage = 2;
-                                                writeComplexStageExecuted = 0;
-                                                // For a write-complex sequence, the read is marked
-                                                // finished here. Stage 2 can then run in this same
-                                                // call.
-                                                readAllInProgress = 0;
-                                                readRuntimeInProgress = 0;
-                                            }
-                                        }
-                                    }
-                                    else
-                                    {
-                                        tempString.Append(responseString);
-                                        if ((readComplexInProgress == 1) && 
-                                            (readComplexStage == 1))
-                                        {
-                                            tempString1 = tempString.ToString();
-                                            readComplexStage = 2;
-                                            readComplexStageExecuted = 0;
-                                        }
-                                    }
-                                    responseString.Length = 0;
-                                    readCommandsIndex = 0;
-                                    // itemNumber is left at 0, not 1. The next read sets it again
-                                    // before use.
-                                    itemNumber = 0;
-                                    readAllInProgress = 0;
-                                    responsePending = 0;
-                                    fileOpenBtn.Enabled = true;
-                                    fileSaveBtn.Enabled = true;
-                                    fileSaveAsBtn.Enabled = true;
-                                    processReadBtn.Enabled = true;
-                                    userModeReadBtn.Enabled = true;
-                                    processWriteBtn.Enabled = true;
-                                    userModeWriteBtn.Enabled = true;
-                                    GlobalVars.inProgress = 0;
-                                    cboST.Enabled = true;
-                                    rtb.ReadOnly = false;
-                                    getLoadedFileAppInfo();
-                                    // Quit is enabled only when cboST is not on index 0.
-                                    if ((cboST.SelectedIndex != 0))
-                                    {
-                                        quitBtn.Enabled = true;
-                                    }
-                                    // Marks the editor text as changed, so the read result is
-                                    // treated as unsaved.
-                                    GlobalVars.textChanged = 1;
-                                    // The port is closed only outside complex sequences, because
-                                    // those still need it for the following stages.
-                                    if ((readComplexInProgress == 0) && 
-                                        (writeComplexInProgress == 0))
-                                    {
-                                        portClose();
-                                    }
-                                    GlobalVars.nofRepeats = 0;
+                                    finishRead();
                                 }
                             }
                         }
@@ -2371,157 +2239,11 @@ namespace USB_COM_Phase_2
                                      + " 0" + Convert.ToString(readCommandsIndex, 16).ToUpper());
                             responsePending = 1;
                             
-                            // The last time schedule ends the whole read. The finishing steps
-                            // match the CO path above.
+                            // The last time schedule ends the whole read.
                             if (itemNumber > nofTS)
                             {
                                 tsExec = 0;
-                                
-                                if ((readComplexInProgress == 0) && 
-                                    (writeComplexInProgress == 0))
-                                {
-                                    statusTextBox.BackColor = Color.LightGreen;
-                                }
-                                if (readRuntimeInProgress == 1)
-                                {
-                                    if ((readComplexStage != 4) ||
-                                        (writeComplexStage == 1))
-                                    {
-                                        statusTextBox.Text = "Read Runtime Completed";
-                                    }
-                                    else if (cboST.SelectedIndex == 1)
-                                    {
-                                        statusTextBox.Text = "Read Default Completed";
-                                    }
-                                    else if (cboST.SelectedIndex >= 2)
-                                    {
-                                        statusTextBox.Text = "Read ExtMem" +
-                                            nofExtMemSlot.ToString() + " Completed";
-                                    }
-                                }
-                                else if (readDefaultInProgress == 1)
-                                {
-                                    statusTextBox.Text = "Read Default Completed";
-                                }
-                                else if (readExtMemInProgress == 1)
-                                {
-                                    statusTextBox.Text = "Read ExtMem" +
-                                        nofExtMemSlot.ToString() + " Completed";
-                                }
-                                userStatusValueLabel.Text = statusTextBox.Text;
-                                if (readRuntimeInProgress == 1)
-                                {
-                                    if (rtbShow == 1)
-                                    {
-                                        GlobalVars.dontRunTextColorChanger = true;
-                                        string tempString22 = rtbSH.Text;
-                                        rtbSH.Text = "";
-                                        tempString22 += responseString.ToString();
-                                        rtbSH.Text = tempString22;
-                                        // During a complex sequence, the main editor is not
-                                        // overwritten with the intermediate runtime text.
-                                        if ((readComplexInProgress == 0) && 
-                                            (writeComplexInProgress == 0))
-                                        {
-                                            rtb.Text = rtbSH.Text;
-                                        }
-                                        GlobalVars.dontRunTextColorChanger = false;
-                                        if ((readComplexStage != 4) &&
-                                            (readComplexStage != 5))
-                                        {
-                                            textColorChange();
-                                        }
-                                        if ((readComplexInProgress == 1) && (readComplexStage == 4))
-                                        {
-                                            readComplexStage = 5;
-                                            readComplexStageExecuted = 0;
-                                        }
-                                    }
-                                    else if (readRuntimeInProgress == 1)
-                                    {
-                                        tempString.Append(responseString);
-                                        if (readComplexInProgress == 1)
-                                        {
-                                            if (readComplexStage == 1)
-                                            {
-                                                tempString1 = tempString.ToString();
-                                                readComplexStage = 2;
-                                                readComplexStageExecuted = 0;
-                                            }
-                                        }
-                                        else if ((writeComplexInProgress == 1) &&
-                                            (writeComplexStage == 1))
-                                        {
-                                            tempString1 = tempString.ToString();
-                                            writeComplexStage = 2;
-                                            writeComplexStageExecuted = 0;
-                                            readAllInProgress = 0;
-                                            readRuntimeInProgress = 0;
-                                        }
-                                    }
-                                }
-                                else
-                                {
-                                    tempString.Append(responseString);
-                                    if ((readComplexInProgress == 1) && 
-                                        (readComplexStage == 1))
-                                    {
-                                        tempString1 = tempString.ToString();
-                                        readComplexStage = 2;
-                                        readComplexStageExecuted = 0;
-                                    }
-                                }
-                                responseString.Length = 0;
-                                readCommandsIndex = 0;
-                                itemNumber = 0;
-                                readAllInProgress = 0;
-                                responsePending = 0;
-                                fileOpenBtn.Enabled = true;
-                                fileSaveBtn.Enabled = true;
-                                fileSaveAsBtn.Enabled = true;
-                                processReadBtn.Enabled = true;
-                                userModeReadBtn.Enabled = true;
-                                processWriteBtn.Enabled = true;
-                                userModeWriteBtn.Enabled = true;
-                                GlobalVars.inProgress = 0;
-                                cboST.Enabled = true;
-                                rtb.ReadOnly = false;
-                                getLoadedFileAppInfo();
-                                if ((cboST.SelectedIndex != 0) &&
-                                    (readComplexInProgress != 1) &&
-                                    (writeComplexInProgress != 1))
-                                {
-                                    quitBtn.Enabled = true;
-                                }
-                                // A complex write does not mark the text as changed, because its
-                                // intermediate read is not the user's file.
-                                if (writeComplexInProgress == 0)
-                                {
-                                    GlobalVars.textChanged = 1;
-                                }
-                                if ((readComplexInProgress == 0) && 
-                                    (writeComplexInProgress == 0))
-                                {
-                                    portClose();
-                                }
-                                GlobalVars.nofRepeats = 0;
-                                // On the first tab, a finished read is saved straight away. In
-                                // command-line mode, the save goes to the read path given on the
-                                // command line, and only outside complex sequences.
-                                if (tabControl.SelectedIndex == 0)
-                                {
-                                    if (GlobalVars.clineMode == 0)
-                                    {
-                                        fileSaveBtn_Click(null, null);
-                                    }
-                                    else if ((readComplexInProgress == 0) && 
-                                        (writeComplexInProgress == 0))
-                                    {
-                                        rtb.Text = tempString.ToString();
-                                        GlobalVars.openFileName = GlobalVars.clinReadFilePath;
-                                        fileSaveBtn_Click(null, null);
-                                    }
-                                }
+                                finishRead();
                             }
                         }
                     }
@@ -3281,6 +3003,158 @@ namespace USB_COM_Phase_2
             GlobalVars.commandReady = 0;
             timer1.Start();
             return (0);
+        }
+
+        /// <summary>
+        /// Ends a read after its last section, TS or, when the device has none, CO.
+        /// </summary>
+        private void finishRead()
+        {
+            if ((readComplexInProgress == 0) && 
+                (writeComplexInProgress == 0))
+            {
+                statusTextBox.BackColor = Color.LightGreen;
+            }
+            if (readRuntimeInProgress == 1)
+            {
+                if ((readComplexStage != 4) ||
+                    (writeComplexStage == 1))
+                {
+                    statusTextBox.Text = "Read Runtime Completed";
+                }
+                else if (cboST.SelectedIndex == 1)
+                {
+                    statusTextBox.Text = "Read Default Completed";
+                }
+                else if (cboST.SelectedIndex >= 2)
+                {
+                    statusTextBox.Text = "Read ExtMem" +
+                        nofExtMemSlot.ToString() + " Completed";
+                }
+            }
+            else if (readDefaultInProgress == 1)
+            {
+                statusTextBox.Text = "Read Default Completed";
+            }
+            else if (readExtMemInProgress == 1)
+            {
+                statusTextBox.Text = "Read ExtMem" +
+                    nofExtMemSlot.ToString() + " Completed";
+            }
+            userStatusValueLabel.Text = statusTextBox.Text;
+            if (readRuntimeInProgress == 1)
+            {
+                if (rtbShow == 1)
+                {
+                    GlobalVars.dontRunTextColorChanger = true;
+                    string tempString22 = rtbSH.Text;
+                    rtbSH.Text = "";
+                    tempString22 += responseString.ToString();
+                    rtbSH.Text = tempString22;
+                    // During a complex sequence, the main editor is not
+                    // overwritten with the intermediate runtime text.
+                    if ((readComplexInProgress == 0) && 
+                        (writeComplexInProgress == 0))
+                    {
+                        rtb.Text = rtbSH.Text;
+                    }
+                    GlobalVars.dontRunTextColorChanger = false;
+                    if ((readComplexStage != 4) &&
+                        (readComplexStage != 5))
+                    {
+                        textColorChange();
+                    }
+                    if ((readComplexInProgress == 1) && (readComplexStage == 4))
+                    {
+                        readComplexStage = 5;
+                        readComplexStageExecuted = 0;
+                    }
+                }
+                else if (readRuntimeInProgress == 1)
+                {
+                    tempString.Append(responseString);
+                    if (readComplexInProgress == 1)
+                    {
+                        if (readComplexStage == 1)
+                        {
+                            tempString1 = tempString.ToString();
+                            readComplexStage = 2;
+                            readComplexStageExecuted = 0;
+                        }
+                    }
+                    else if ((writeComplexInProgress == 1) &&
+                        (writeComplexStage == 1))
+                    {
+                        tempString1 = tempString.ToString();
+                        writeComplexStage = 2;
+                        writeComplexStageExecuted = 0;
+                        readAllInProgress = 0;
+                        readRuntimeInProgress = 0;
+                    }
+                }
+            }
+            else
+            {
+                tempString.Append(responseString);
+                if ((readComplexInProgress == 1) && 
+                    (readComplexStage == 1))
+                {
+                    tempString1 = tempString.ToString();
+                    readComplexStage = 2;
+                    readComplexStageExecuted = 0;
+                }
+            }
+            responseString.Length = 0;
+            readCommandsIndex = 0;
+            itemNumber = 0;
+            readAllInProgress = 0;
+            responsePending = 0;
+            fileOpenBtn.Enabled = true;
+            fileSaveBtn.Enabled = true;
+            fileSaveAsBtn.Enabled = true;
+            processReadBtn.Enabled = true;
+            userModeReadBtn.Enabled = true;
+            processWriteBtn.Enabled = true;
+            userModeWriteBtn.Enabled = true;
+            GlobalVars.inProgress = 0;
+            cboST.Enabled = true;
+            rtb.ReadOnly = false;
+            getLoadedFileAppInfo();
+            if ((cboST.SelectedIndex != 0) &&
+                (readComplexInProgress != 1) &&
+                (writeComplexInProgress != 1))
+            {
+                quitBtn.Enabled = true;
+            }
+            // A complex write does not mark the text as changed, because its
+            // intermediate read is not the user's file.
+            if (writeComplexInProgress == 0)
+            {
+                GlobalVars.textChanged = 1;
+            }
+            if ((readComplexInProgress == 0) && 
+                (writeComplexInProgress == 0))
+            {
+                portClose();
+            }
+            GlobalVars.nofRepeats = 0;
+            // On the first tab, a finished read is saved straight away. In
+            // command-line mode, the save goes to the read path given on the
+            // command line, and only outside complex sequences.
+            if (tabControl.SelectedIndex == 0)
+            {
+                if (GlobalVars.clineMode == 0)
+                {
+                    fileSaveBtn_Click(null, null);
+                }
+                else if ((readComplexInProgress == 0) && 
+                    (writeComplexInProgress == 0))
+                {
+                    rtb.Text = tempString.ToString();
+                    GlobalVars.openFileName = GlobalVars.clinReadFilePath;
+                    fileSaveBtn_Click(null, null);
+                }
+            }
         }
 	}
 }
