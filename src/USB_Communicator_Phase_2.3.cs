@@ -2541,10 +2541,12 @@ namespace USB_COM_Phase_2
                         sb.Append(Convert.ToString(GlobalVars.keyParNum, 16) + " 00 ");
                     // For the CS section, bit 3 is taken out of the written value and remembered
                     // in onoffState. This keeps a parameter write from changing the on/off state.
-                    // For example, a value of 0x2C gives onoffState 1 and writes 0x24.
+                    // For example, a value of 0x2C gives onoffState 1 and writes 0x24. The whole
+                    // value is kept in opST_target, which restoreCOOS writes at the end.
                     if (GlobalVars.sectionID == "CS")
                     {
                         onoffState = (byte)((GlobalVars.value & 0x08) >> 3);
+                        opST_target = (byte)GlobalVars.value;
                         GlobalVars.value &= 0xF7;
                     }
                     if (GlobalVars.value < 16)
@@ -2579,13 +2581,13 @@ namespace USB_COM_Phase_2
                     // byte of 0x0B gives onoffState 1, and the value written back is 0x03.
                     onoffState = (byte)((GlobalVars.payload[4] & 0x08) >> 3);
                     opST_backup = GlobalVars.payload[4];
-                    // Only the low nibble of the sent value is padded with a leading "0", so the
-                    // frame always carries two hex digits for the data byte.
-                    if ((GlobalVars.payload[4] & 0x7F) < 16)
-                        comm.WriteData("01 08 07 AC 01 00 0" + Convert.ToString((GlobalVars.
+                    // A sent value below 16 is padded with a leading "0", so the frame always
+                    // carries two hex digits for the data byte.
+                    if ((GlobalVars.payload[4] & 0xF7) < 16)
+                        comm.WriteData("01 08 07 AC 01 00 00 0" + Convert.ToString((GlobalVars.
                         payload[4] & 0xF7), 16) + " 00 00");
                     else
-                        comm.WriteData("01 08 07 AC 01 00 " + Convert.ToString((GlobalVars.
+                        comm.WriteData("01 08 07 AC 01 00 00 " + Convert.ToString((GlobalVars.
                         payload[4] & 0xF7), 16) + " 00 00");
 
                     responsePending = 1;
@@ -2933,11 +2935,12 @@ namespace USB_COM_Phase_2
                     if (writeComplexStageExecuted == 0)
                     {
                         writeComplexStageExecuted = 1;
-                        // Stage 7 puts the user's file text back and ends the sequence. The final
-                        // status is set only when no error was recorded.
+                        // Stage 7 puts the user's file text back into both editors and ends the
+                        // sequence. The final status is set only when no error was recorded.
                         GlobalVars.dontRunTextColorChanger = true;
                         rtbSH.Text = "";
                         rtbSH.Text = tempString2;
+                        rtb.Text = tempString2;
                         GlobalVars.dontRunTextColorChanger = false;
                         textColorChange();
                         rtb.SelectionStart = 0;
