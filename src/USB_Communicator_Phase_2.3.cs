@@ -2566,9 +2566,13 @@ namespace USB_COM_Phase_2
             else if (restoreCOOSInProgress == 1)
             {
                 // The reply to the CO/OS restore is the last frame of an operation, so the port is
-                // closed.
+                // closed, and a command-line run ends.
                 restoreCOOSInProgress = 0;
                 portClose();
+                if (GlobalVars.clineMode == 1)
+                {
+                    Close();
+                }
             }
             else if (setCOSInProgress == 1)
             {
@@ -2991,7 +2995,7 @@ namespace USB_COM_Phase_2
                         restoreCOOS();
                         GlobalVars.textChanged = 0;
 
-                        if (GlobalVars.clineMode == 1)
+                        if ((GlobalVars.clineMode == 1) && (writeComplexError == 1))
                         {
                             Console.WriteLine("Restore finished, write failed.");
                             GlobalVars.retCode = -16;

@@ -232,9 +232,8 @@ namespace USB_COM_Phase_2
 
 			DateTime timestamp = new DateTime(1970, 1, 1, 0, 0, 0);
 			timestamp = timestamp.AddSeconds(secondsSince1970);
-			// Only whole hours of the UTC offset are added, so a zone with a half-hour offset
-			// shows a time that differs from local time by those minutes.
-			timestamp = timestamp.AddHours(TimeZone.CurrentTimeZone.GetUtcOffset(timestamp).Hours);
+			// The whole UTC offset in force on that date is added, minutes included.
+			timestamp = timestamp.Add(TimeZone.CurrentTimeZone.GetUtcOffset(timestamp));
 			return timestamp;
 		}
 
@@ -390,7 +389,7 @@ namespace USB_COM_Phase_2
 			else if (GlobalVars.arguments.Length == 2)
 			{
 				string option = GlobalVars.arguments[0].ToString();
-				if (option.IndexOf("-rf") == 0)
+				if (option.IndexOf("-rf:") == 0)
 				{
 					// read from the device into a file
 					GlobalVars.clinFilePath = option.Substring(4);
@@ -426,7 +425,7 @@ namespace USB_COM_Phase_2
 						}
 					}
 				}
-				else if (option.IndexOf("-wf") == 0)
+				else if (option.IndexOf("-wf:") == 0)
 				{
 					// write a file to the device
 					GlobalVars.clinFilePath = option.Substring(4);
