@@ -106,6 +106,7 @@ namespace USB_COM_Phase_2
 			//sequence of text change check
 			if (GlobalVars.textChanged == 1 && GlobalVars.quitForced == 0 && GlobalVars.clineMode == 0)
 			{
+				GlobalVars.buttonValue = 0; // no answer yet, so closing with X cancels
 				Quitting qf = new Quitting();
 				qf.ShowDialog();
 				// buttonValue is set by the Quitting dialog: 1 means save and 2 means save as. Any
@@ -134,6 +135,7 @@ namespace USB_COM_Phase_2
 			{
 				if ((GlobalVars.textChanged == 1) || (GlobalVars.openFileName != ""))
 				{
+					GlobalVars.buttonValue = 0; // no answer yet, so closing with X cancels
 					ReadDiscard rdBox = new ReadDiscard();
 					rdBox.ShowDialog();
 					if (GlobalVars.buttonValue == 1)	//save

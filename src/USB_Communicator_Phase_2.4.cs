@@ -282,6 +282,7 @@ namespace USB_COM_Phase_2
                     if ((GlobalVars.prodFVTBW != GlobalVars.prodFVActual) || (GlobalVars.prodFRTBW != GlobalVars.prodFRActual))
                     {
                         LFtextBox.BackColor = Color.Yellow;
+                        GlobalVars.buttonValue = 0; // no answer yet, so closing with X cancels
                         WriteAnyway wa = new WriteAnyway();
                         wa.ShowDialog();
                         if (GlobalVars.buttonValue == 2)
@@ -1366,8 +1367,8 @@ namespace USB_COM_Phase_2
             int instanceCtr = 0;
 
             GlobalVars.sectionStart = 0;
-            // If sectionID is already "-1" from an earlier scan, the loop body never runs and the
-            // result is -1.
+            // Each scan starts afresh: an earlier scan leaves sectionID at "-1".
+            GlobalVars.sectionID = "";
             while (GlobalVars.sectionID != "-1")
             {
                 if (GlobalVars.sectionStart > rtbSH.Text.Length)

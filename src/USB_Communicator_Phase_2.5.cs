@@ -1150,6 +1150,7 @@ namespace USB_COM_Phase_2
                 {
                     // Invoke EnterExpert box
 
+                    GlobalVars.buttonValue = 0; // no answer yet, so closing with X cancels
                     EnterExpert exmode = new EnterExpert();
                     exmode.ShowDialog();
 

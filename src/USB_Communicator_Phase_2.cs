@@ -488,6 +488,7 @@ namespace USB_COM_Phase_2
 			{
 				if (GlobalVars.textChanged == 1)
 				{
+					GlobalVars.buttonValue = 0; // no answer yet, so closing with X cancels
 					Quitting quitting = new Quitting();
 					quitting.ShowDialog();
 					// Button value 1 saves to the current file and 2 asks for a new name; the form
@@ -553,6 +554,7 @@ namespace USB_COM_Phase_2
 			{
 				if (GlobalVars.textChanged == 1)
 				{
+					GlobalVars.buttonValue = 0; // no answer yet, so closing with X cancels
 					OpenDiscard openDiscard = new OpenDiscard();
 					openDiscard.ShowDialog();
 					if (GlobalVars.buttonValue == 1)
