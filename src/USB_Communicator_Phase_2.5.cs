@@ -550,10 +550,10 @@ namespace USB_COM_Phase_2
 
             appParText = rtb.Lines[appParData];
 
-            // Find selects the first occurrence of the line's text anywhere in rtb. If the same
-            // text appears earlier, that earlier text is replaced instead. If Find matches
-            // nothing, the SelectedText assignment below inserts at the current caret.
-            rtb.Find(appParText);
+            // The first occurrence of the line's text anywhere in rtb is selected (Find alone
+            // leaves nothing selected under Mono). If the same text appears earlier, that earlier
+            // text is replaced instead.
+            rtb.Select(rtb.Find(appParText), appParText.Length);
             // Assigning SelectedText goes through the rich text box's editing path, so the
             // colouring and undo handlers on rtb can fire. This differs from rtbSH, which is set
             // through Lines.
@@ -639,7 +639,7 @@ namespace USB_COM_Phase_2
 
             appParText = rtb.Lines[appParData];
 
-            rtb.Find(appParText);
+            rtb.Select(rtb.Find(appParText), appParText.Length);
             rtb.SelectedText = "// Application Number: " + appInfoNumberTextBox.Text;
 
             return 0;
@@ -722,7 +722,7 @@ namespace USB_COM_Phase_2
 
             appParText = rtb.Lines[appParData];
 
-            rtb.Find(appParText);
+            rtb.Select(rtb.Find(appParText), appParText.Length);
             rtb.SelectedText = "// Application Description: " + appInfoDescTextBox.Text;
 
             return 0;

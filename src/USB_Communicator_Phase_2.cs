@@ -808,7 +808,8 @@ namespace USB_COM_Phase_2
 
 		/// <summary>
 		/// Only comment parts are coloured green; other text keeps its colour because the editor
-		/// was cleared before loading.
+		/// was cleared before loading. The caret is left at the start with nothing selected, so
+		/// the callers' "SelectionStart = 0; SelectedText = """ deletes nothing.
 		/// </summary>
 		private void textColorChange()
 		{
@@ -824,6 +825,7 @@ namespace USB_COM_Phase_2
 					rtb.SelectionColor = Color.Green;
 				}
 			}
+			rtb.Select(0, 0);
 			GlobalVars.dontRunTextColorChanger = false;
 		}
 
