@@ -31,8 +31,13 @@ namespace USB_COM_Phase_2.Tests
             start.EnvironmentVariables["TZ"] = "Asia/Kolkata";
             using (var process = Process.Start(start))
             {
-                output = process.StandardOutput.ReadToEnd();
-                Assert.True(process.WaitForExit(120000), "EasySet.exe did not end");
+                var read = process.StandardOutput.ReadToEndAsync();
+                if (!process.WaitForExit(120000))
+                {
+                    process.Kill();
+                    Assert.Fail("EasySet.exe did not end");
+                }
+                output = read.Result;
                 return process.ExitCode;
             }
         }

@@ -6,8 +6,9 @@ namespace USB_COM_Phase_2.Tests
 {
     public class EditorTests
     {
-        const string Conf = "// Application Name: Pump A\n// Application Number: 7\n// Application Description: hall\n"
-            + "[ProductFeat]\nProd_Series = TCX2\nProd_Type = 40863\nFW_ver = 1\nFW_rev = 0\n\n[UP]\nUP00 = 5\t// speed\n";
+        const string Header = "// Application Name: Pump A\n// Application Number: 7\n// Application Description: hall\n"
+            + "[ProductFeat]\nProd_Series = TCX2\nProd_Type = 40863\nFW_ver = 1\nFW_rev = 0";
+        const string Conf = Header + "\n\n[UP]\nUP00 = 5\t// speed\n";
 
         static string Write(string name, string text)
         {
@@ -80,7 +81,8 @@ namespace USB_COM_Phase_2.Tests
         {
             using (var form = Gui.Start())
             {
-                Open(form, Write("a.conf", Conf));
+                // a file whose scan of its sections runs to the end of the text
+                Open(form, Write("a.conf", Header));
                 Assert.Equal("TCX2-40863 V0.1 R0", Gui.Get<TextBox>(form, "LFtextBox").Text);
                 Open(form, Write("b.conf", Conf.Replace("40863", "14050").Replace("FW_ver = 1", "FW_ver = 12")));
                 Assert.Equal("TCX2-14050 V1.2 R0", Gui.Get<TextBox>(form, "LFtextBox").Text);

@@ -70,7 +70,7 @@ namespace USB_COM_Phase_2.Tests
         }
 
         [Fact]
-        public void WriteStopsOnASyntaxErrorOrAFirmwareMismatchThatIsCancelled()
+        public void WriteStopsOnASyntaxErrorAndAsksOnAFirmwareMismatch()
         {
             using (var form = Gui.Start())
             {
@@ -83,6 +83,10 @@ namespace USB_COM_Phase_2.Tests
                 var warning = Gui.Answer("Cancel");
                 Gui.Run(form, "processWriteBtn_Click", 0, "Incompatible write aborted");
                 Assert.Equal("Warning", warning());
+
+                Gui.Editor(form).Text = text.Replace("FW_ver = 12", "FW_ver = 11");
+                Gui.Answer("Continue");
+                Gui.Run(form, "processWriteBtn_Click", 0, "Writing finished");
             }
         }
     }
