@@ -20,15 +20,22 @@ namespace USB_COM_Phase_2.Tests
             }
         }
 
+        // Reads runtime on the Expert tab, edits it in the editor and writes it to the area; the
+        // edited text stays in the editor.
+        static void WriteEdited(System.Windows.Forms.Form form, int area, string finished)
+        {
+            Gui.Expert(form);
+            string edited = Edit(Gui.Read(form, 0, "Read Runtime Completed"));
+            Gui.Editor(form).Text = edited;
+            Assert.Equal(edited.Replace("\r\n", "\n"), Gui.Run(form, "processWriteBtn_Click", area, finished).Replace("\r\n", "\n"));
+        }
+
         [Fact]
         public void RuntimeWriteOfAnEditedFileIsReadBackWithItsCs()
         {
             using (var form = Gui.Start())
             {
-                Gui.Expert(form);
-                string edited = Edit(Gui.Read(form, 0, "Read Runtime Completed"));
-                Gui.Editor(form).Text = edited;
-                Assert.Equal(edited, Gui.Run(form, "processWriteBtn_Click", 0, "Writing finished"));
+                WriteEdited(form, 0, "Writing finished");
                 Gui.Answer("Discard and Read");
                 string back = Gui.Read(form, 0, "Read Runtime Completed");
                 AssertEdited(back);
@@ -41,10 +48,7 @@ namespace USB_COM_Phase_2.Tests
         {
             using (var form = Gui.Start())
             {
-                Gui.Expert(form);
-                string edited = Edit(Gui.Read(form, 0, "Read Runtime Completed"));
-                Gui.Editor(form).Text = edited;
-                Assert.Equal(edited.Replace("\r\n", "\n"), Gui.Run(form, "processWriteBtn_Click", 2, "Writing Ext 1 finished").Replace("\r\n", "\n"));
+                WriteEdited(form, 2, "Writing Ext 1 finished");
                 Gui.Answer("Discard and Read");
                 AssertEdited(Gui.Read(form, 2, "Writing Runtime finished"));
                 Gui.Answer("Discard and Read");
