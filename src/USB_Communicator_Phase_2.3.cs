@@ -605,8 +605,8 @@ namespace USB_COM_Phase_2
                         else
                         {
                             // Every code that stops the write clears both flags, and restores
-                            // CO/OS only when no complex sequence is running. The complex sequence
-                            // handles that restore itself.
+                            // CO/OS only when no complex sequence is running. A write-complex
+                            // sequence goes on to stage 6, which writes the runtime backup back.
                             if (GlobalVars.wrStatus == -2)
                             {   
                                 discoverAllInProgress = 0;
@@ -703,6 +703,11 @@ namespace USB_COM_Phase_2
                                     restoreCOOS();
                                 }
                                 rtb.ReadOnly = false;
+                            }
+                            if (writeComplexInProgress == 1)
+                            {
+                                writeComplexStage = 6;
+                                writeComplexStageExecuted = 0;
                             }
                             // While a write-complex sequence runs, its progress bar is kept.
                             // Otherwise the bar goes back to its idle range of 10000.
@@ -2465,6 +2470,11 @@ namespace USB_COM_Phase_2
                                 (writeComplexInProgress == 0))
                             {
                                 restoreCOOS();
+                            }
+                            else if (writeComplexInProgress == 1)
+                            {
+                                writeComplexStage = 6;
+                                writeComplexStageExecuted = 0;
                             }
                             GlobalVars.nofRepeats = 0;
                         }

@@ -74,6 +74,26 @@ namespace USB_COM_Phase_2.Tests
         }
 
         [Fact]
+        public void ExtWriteStoppedByTheFileRestoresRuntimeAndGivesTheTextBack()
+        {
+            using (var form = Gui.Start())
+            {
+                Gui.Expert(form);
+                string text = Gui.Read(form, 0, "Read Runtime Completed");
+                // a later key stops the write, then the first key does
+                foreach (string bad in new[] { text.Replace("UP01 = 21", "UP01 = 555"), text.Replace("CS00 = 8", "CS00 =") })
+                {
+                    Gui.Editor(form).Text = bad;
+                    Assert.Equal(bad.Replace("\r\n", "\n"), Gui.Run(form, "processWriteBtn_Click", 2, "Restore finished, write failed").Replace("\r\n", "\n"));
+                }
+                Gui.Answer("Discard and Read");
+                string back = Gui.Read(form, 0, "Read Runtime Completed");
+                Assert.Contains("UP01 = 21", back);
+                Assert.Contains("CS00 = 8", back);
+            }
+        }
+
+        [Fact]
         public void WriteStopsOnASyntaxErrorAndAsksOnAFirmwareMismatch()
         {
             using (var form = Gui.Start())
