@@ -1356,6 +1356,7 @@ namespace USB_COM_Phase_2
                     }
 
                     createBlankIni(iniFileLocation);
+                    loadIniFile();
                     return -2;
                 }
                 // Copy to temp array
@@ -1392,6 +1393,7 @@ namespace USB_COM_Phase_2
                     }
 
                     createBlankIni(iniFileLocation);
+                    loadIniFile();
                     // The last setting line must end in '\n'. A file without a final newline is
                     // treated as corrupt and rebuilt blank.
                     return -3;      // Return -3 if port number does not exit in file

@@ -14,5 +14,16 @@ namespace USB_COM_Phase_2.Tests
                 Assert.Equal(new[] { "User Mode", "Expert Mode" }, new[] { tabs.TabPages[0].Text, tabs.TabPages[1].Text });
             }
         }
+
+        [Fact]
+        public void ADamagedIniIsRebuiltAndItsPortTested()
+        {
+            string ini = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "EasySet.ini");
+            System.IO.File.WriteAllText(ini, "garbage");
+            using (var form = Gui.Start())
+            {
+                Assert.Equal("COM13 found working. Ready.", Gui.Status(form));
+            }
+        }
     }
 }
