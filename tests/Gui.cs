@@ -17,6 +17,9 @@ namespace USB_COM_Phase_2.Tests
     {
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.NonPublic;
 
+        // Dialog answers not used yet; a new program drops those an earlier test left.
+        static readonly System.Collections.Generic.List<System.Windows.Forms.Timer> answers = new System.Collections.Generic.List<System.Windows.Forms.Timer>();
+
         /// <summary>
         /// A fresh program against a stand-in controller whose memory file starts from
         /// controllerText (the stand-in's own default when null); waits for the port test.
@@ -24,6 +27,8 @@ namespace USB_COM_Phase_2.Tests
         public static USB_Communicator_Phase_2 Start(string controllerText = null)
         {
             typeof(GlobalVars).TypeInitializer.Invoke(null, null);
+            answers.ForEach(t => t.Stop());
+            answers.Clear();
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
             if (controllerText != null)
             {
@@ -86,6 +91,7 @@ namespace USB_COM_Phase_2.Tests
         {
             string title = null;
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            answers.Add(timer);
             timer.Tick += delegate
             {
                 Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible
@@ -113,6 +119,7 @@ namespace USB_COM_Phase_2.Tests
         public static void AnswerFile(string path)
         {
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            answers.Add(timer);
             timer.Tick += delegate
             {
                 Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
