@@ -552,19 +552,19 @@ namespace USB_COM_Phase_2
 
                                 if (xLSPflag == 1)
                                 {
-                                    sb.Append("01 08 03 9C 02 0" + Convert.ToString(GlobalVars.keyIterNum));
+                                    sb.Append("01 08 03 9C 02 " + GlobalVars.keyIterNum.ToString("X2"));
                                 }
                                 else if (xASPflag == 1)
                                 {
-                                    sb.Append("01 08 03 9C 03 0" + Convert.ToString(GlobalVars.keyIterNum));
+                                    sb.Append("01 08 03 9C 03 " + GlobalVars.keyIterNum.ToString("X2"));
                                 }
                                 else if (xFSPflag == 1)
                                 {
-                                    sb.Append("01 08 03 9C 04 0" + Convert.ToString(GlobalVars.keyIterNum));
+                                    sb.Append("01 08 03 9C 04 " + GlobalVars.keyIterNum.ToString("X2"));
                                 }
                                 else if (xDSPflag == 1)
                                 {
-                                    sb.Append("01 08 03 9C 05 0" + Convert.ToString(GlobalVars.keyIterNum));
+                                    sb.Append("01 08 03 9C 05 " + GlobalVars.keyIterNum.ToString("X2"));
                                 }
                                 else
                                 {
@@ -1610,12 +1610,14 @@ namespace USB_COM_Phase_2
                                 if (GlobalVars.payload[2] < 10)
                                 {
                                     responseString.Append(itemNumber.ToString() + "L0" +
-                                    GlobalVars.payload[2].ToString() + " = " + GlobalVars.payload[4] + "\t// " + "\r\n");
+                                    GlobalVars.payload[2].ToString() + " = " + getFormattedVal(GlobalVars.payload[4],
+                                    GlobalVars.payload[3]) + "\t// " + "\r\n");
                                 }
                                 else
                                 {
                                     responseString.Append(itemNumber.ToString() + "L" +
-                                    GlobalVars.payload[2].ToString() + " = " + GlobalVars.payload[4] + "\t// " + "\r\n");
+                                    GlobalVars.payload[2].ToString() + " = " + getFormattedVal(GlobalVars.payload[4],
+                                    GlobalVars.payload[3]) + "\t// " + "\r\n");
                                 }
                             }
                         }
@@ -1632,7 +1634,7 @@ namespace USB_COM_Phase_2
                             if (lpSPrf == 1)
                             {
                                 readCommandsIndex = 0; //reset readCommandsIndex
-                                comm.WriteData("01 08 03 9C 02 0" + itemNumber.ToString()); //read Loop set point
+                                comm.WriteData("01 08 03 9C 02 " + itemNumber.ToString("X2")); //read Loop set point
                                 lpSPrf = 0;
                             }
                             else if (itemNumber < 10)
@@ -1710,7 +1712,7 @@ namespace USB_COM_Phase_2
                             if (aoSPrf == 1)
                             {
                                 readCommandsIndex = 0;
-                                comm.WriteData("01 08 03 9C 03 0" + itemNumber.ToString()); //read Analog Output set point
+                                comm.WriteData("01 08 03 9C 03 " + itemNumber.ToString("X2")); //read Analog Output set point
                                 aoSPrf = 0;
                             }
                             else if (itemNumber < 10)
@@ -1786,7 +1788,7 @@ namespace USB_COM_Phase_2
                             if (foSPrf == 1)
                             {
                                 readCommandsIndex = 0;
-                                comm.WriteData("01 08 03 9C 04 0" + itemNumber.ToString()); //read Fan Output set point
+                                comm.WriteData("01 08 03 9C 04 " + itemNumber.ToString("X2")); //read Fan Output set point
                                 foSPrf = 0;
                             }
                             else if (itemNumber < 10)
@@ -1862,7 +1864,7 @@ namespace USB_COM_Phase_2
                             if (doSPrf == 1)
                             {
                                 readCommandsIndex = 0;
-                                comm.WriteData("01 08 03 9C 05 0" + itemNumber.ToString()); //read Digital Output set point
+                                comm.WriteData("01 08 03 9C 05 " + itemNumber.ToString("X2")); //read Digital Output set point
                                 doSPrf = 0;
                             }
                             else if (itemNumber < 10)
@@ -2290,23 +2292,23 @@ namespace USB_COM_Phase_2
                                 StringBuilder sb = new StringBuilder();
 
                                 // Set-point keys are read back through the 9C frame, using the
-                                // set-point type (02 to 05) and keyIterNum as a single decimal
-                                // digit. For example, loop set point 3 gives "01 08 03 9C 02 03".
+                                // set-point type (02 to 05) and keyIterNum as two hex digits.
+                                // For example, loop set point 10 gives "01 08 03 9C 02 0A".
                                 if (xLSPflag == 1)
                                 {
-                                    sb.Append("01 08 03 9C 02 0" + Convert.ToString(GlobalVars.keyIterNum));
+                                    sb.Append("01 08 03 9C 02 " + GlobalVars.keyIterNum.ToString("X2"));
                                 }
                                 else if (xASPflag == 1)
                                 {
-                                    sb.Append("01 08 03 9C 03 0" + Convert.ToString(GlobalVars.keyIterNum));
+                                    sb.Append("01 08 03 9C 03 " + GlobalVars.keyIterNum.ToString("X2"));
                                 }
                                 else if (xFSPflag == 1)
                                 {
-                                    sb.Append("01 08 03 9C 04 0" + Convert.ToString(GlobalVars.keyIterNum));
+                                    sb.Append("01 08 03 9C 04 " + GlobalVars.keyIterNum.ToString("X2"));
                                 }
                                 else if (xDSPflag == 1)
                                 {
-                                    sb.Append("01 08 03 9C 05 0" + Convert.ToString(GlobalVars.keyIterNum));
+                                    sb.Append("01 08 03 9C 05 " + GlobalVars.keyIterNum.ToString("X2"));
                                 }
                                 else
                                 {
@@ -2503,7 +2505,7 @@ namespace USB_COM_Phase_2
                 if (xLSPflag == 1)
                 {
                     xLSPflag = 0;
-                    sb.Append("AC 02 0" + Convert.ToString(GlobalVars.keyIterNum) + " 00 ");
+                    sb.Append("AC 02 " + GlobalVars.keyIterNum.ToString("X2") + " 00 ");
                     if (GlobalVars.value < 16)
                         sb.Append("0" + Convert.ToString(GlobalVars.value, 16) + " 00 00");
                     else
@@ -2512,7 +2514,7 @@ namespace USB_COM_Phase_2
                 else if (xASPflag == 1)
                 {
                     xASPflag = 0;
-                    sb.Append("AC 03 0" + Convert.ToString(GlobalVars.keyIterNum) + " 00 ");
+                    sb.Append("AC 03 " + GlobalVars.keyIterNum.ToString("X2") + " 00 ");
                     if (GlobalVars.value < 16)
                         sb.Append("0" + Convert.ToString(GlobalVars.value, 16) + " 00 00");
                     else
@@ -2521,7 +2523,7 @@ namespace USB_COM_Phase_2
                 else if (xFSPflag == 1)
                 {
                     xFSPflag = 0;
-                    sb.Append("AC 04 0" + Convert.ToString(GlobalVars.keyIterNum) + " 00 ");
+                    sb.Append("AC 04 " + GlobalVars.keyIterNum.ToString("X2") + " 00 ");
                     if (GlobalVars.value < 16)
                         sb.Append("0" + Convert.ToString(GlobalVars.value, 16) + " 00 00");
                     else
@@ -2530,7 +2532,7 @@ namespace USB_COM_Phase_2
                 else if (xDSPflag == 1)
                 {
                     xDSPflag = 0;
-                    sb.Append("AC 05 0" + Convert.ToString(GlobalVars.keyIterNum) + " 00 ");
+                    sb.Append("AC 05 " + GlobalVars.keyIterNum.ToString("X2") + " 00 ");
                     if (GlobalVars.value < 16)
                         sb.Append("0" + Convert.ToString(GlobalVars.value, 16) + " 00 00");
                     else

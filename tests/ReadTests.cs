@@ -64,6 +64,23 @@ namespace USB_COM_Phase_2.Tests
         }
 
         [Fact]
+        public void TenLoopsAreReadFormattedAndTheirSetPointsWritten()
+        {
+            string controller = NoAlarmsNoSchedules.Replace("LP = 1", "LP = 10").Replace("format LP = 0x10", "format LP = 0x81")
+                + "runtime LP 10 = 0x35\nruntime LSP 10 = 44\n";
+            using (var form = Gui.Start(controller))
+            {
+                Gui.Expert(form);
+                string text = Gui.Read(form, 0, "Read Runtime Completed");
+                Assert.Contains("10L00 = 5", text);
+                Gui.Editor(form).Text = text.Replace("10LSP = 44", "10LSP = 55");
+                Gui.Run(form, "processWriteBtn_Click", 0, "Writing finished");
+                Gui.Answer("Discard and Read");
+                Assert.Contains("10LSP = 55", Gui.Read(form, 0, "Read Runtime Completed"));
+            }
+        }
+
+        [Fact]
         public void UpListsEachParameterOnce()
         {
             using (var form = Gui.Start())
