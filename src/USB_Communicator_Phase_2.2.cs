@@ -783,8 +783,9 @@ namespace USB_COM_Phase_2
 				else
 				{
 					// sectionStart advances by the length of the section just done, measured from
-					// its first line to its last.
-					GlobalVars.sectionStart += GlobalVars.sectionOffset;
+					// its first line to its last, and by one at least, so a header on the last
+					// line of the text ends the write.
+					GlobalVars.sectionStart += Math.Max(GlobalVars.sectionOffset, 1);
 
 					if (GlobalVars.sectionStart <= rtbSH.Text.Length)
 					{

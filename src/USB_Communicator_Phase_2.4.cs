@@ -413,8 +413,9 @@ namespace USB_COM_Phase_2
                     break;
 
                 // Moves the scan position to just before the start of the last line of this
-                // section, where the next "[" header is found.
-                GlobalVars.sectionStart += GlobalVars.sectionOffset - 1;
+                // section, where the next "[" header is found. It always moves on, so a header
+                // on the last line of the text ends the scan.
+                GlobalVars.sectionStart = Math.Max(GlobalVars.sectionOffset - 1, GlobalVars.sectionStart + 1);
             }
 
             // Restores the idle UI after a check-only run and closes the port. The progress bars
@@ -1130,9 +1131,10 @@ namespace USB_COM_Phase_2
         }
 
         /// <summary>
-        /// Returns the name inside the first "[...]" found at or after startI, and sets endIndex
-        /// just past the "]". Otherwise it returns "-1" with endIndex 0. The text before "[" on the
-        /// same line is gathered backwards into storeChar for a comment check.
+        /// Returns the name inside the first "[...]" found at or after startI that is not behind
+        /// "//" on its line, and sets endIndex just past the "]". Otherwise it returns "-1" with
+        /// endIndex 0. The text before "[" on the same line is gathered backwards into storeChar
+        /// for that comment check.
         /// </summary>
         private string getBRSS(string source, int startI, ref int endIndex)
         {
@@ -1152,9 +1154,7 @@ namespace USB_COM_Phase_2
                 {
                     decr = sbIndex - 1;
                     iter = 0;
-                    // The loop stops before index 0, so the first character of the text is never
-                    // copied.
-                    while (decr > 0)
+                    while (decr >= 0)
                     {
                         source.CopyTo(decr, storeChar, iter, 1);
                         if ((storeChar[iter] == '\n') || (storeChar[iter] == '\r'))
@@ -1162,12 +1162,17 @@ namespace USB_COM_Phase_2
                         ++iter;
                         --decr;
                     }
-                    commIndex = storeChar.ToString().IndexOf("//");
+                    commIndex = new string(storeChar).IndexOf("//");
                     rbIndex = source.IndexOf("]", sbIndex);
                     if ((sbIndex != -1) && (rbIndex != -1) && (commIndex == -1))
                     {
                         endIndex = rbIndex + 1;
                         sb.Append(source, sbIndex + 1, (rbIndex - sbIndex) - 1);
+                    }
+                    else if (rbIndex != -1)
+                    {
+                        // A "[...]" behind "//" is no header: the next one after it is returned.
+                        return getBRSS(source, rbIndex + 1, ref endIndex);
                     }
                     else
                     {
@@ -1447,7 +1452,7 @@ namespace USB_COM_Phase_2
 
                 // Moves forward the same way as in getFirst, so both scans visit the sections in
                 // the same order.
-                GlobalVars.sectionStart += GlobalVars.sectionOffset - 1;
+                GlobalVars.sectionStart = Math.Max(GlobalVars.sectionOffset - 1, GlobalVars.sectionStart + 1);
             }
             if (instanceCtr == 0)
             {

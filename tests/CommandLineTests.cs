@@ -92,6 +92,10 @@ namespace USB_COM_Phase_2.Tests
             Assert.Contains("UP01 = 21", File.ReadAllText(back));
             Assert.Equal(0, Run(out output, "-rf:" + back, "extmem1"));
             Assert.Contains("UP01 = 88", File.ReadAllText(back));
+            // a file that ends in a section header with no line end
+            string text = File.ReadAllText(file);
+            File.WriteAllText(file, text.Substring(0, text.IndexOf("[TS]") + 4));
+            Assert.Equal(0, Run(out output, "-wf:" + file, "runtime"));
         }
 
         [Theory]

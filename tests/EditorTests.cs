@@ -86,6 +86,9 @@ namespace USB_COM_Phase_2.Tests
                 Assert.Equal("TCX2-40863 V0.1 R0", Gui.Get<TextBox>(form, "LFtextBox").Text);
                 Open(form, Write("b.conf", Conf.Replace("40863", "14050").Replace("FW_ver = 1", "FW_ver = 12")));
                 Assert.Equal("TCX2-14050 V1.2 R0", Gui.Get<TextBox>(form, "LFtextBox").Text);
+                // ProductFeat as the third section
+                Open(form, Write("c.conf", "[CS]\nCS00 = 8\n\n[UP]\nUP00 = 5\n\n" + Header.Substring(Header.IndexOf('[')).Replace("40863", "13343")));
+                Assert.Equal("TCX2-13343 V0.1 R0", Gui.Get<TextBox>(form, "LFtextBox").Text);
             }
         }
 

@@ -94,6 +94,26 @@ namespace USB_COM_Phase_2.Tests
         }
 
         [Fact]
+        public void ACommentedBracketOrEmptySectionsDoNotStopAWrite()
+        {
+            using (var form = Gui.Start())
+            {
+                Gui.Expert(form);
+                string text = Gui.Read(form, 0, "Read Runtime Completed");
+                // a "[...]" behind "//" is no section
+                Gui.Editor(form).Text = text.Replace("UP01 = 21", "UP01 = 21 // was [20]").Replace("UP02 = 22", "UP02 = 77");
+                Gui.Run(form, "processWriteBtn_Click", 0, "Writing finished");
+                // sections with no keys before the first key
+                Gui.Editor(form).Text = System.Text.RegularExpressions.Regex.Replace(text, @"^(CS|UP)\d\d = .*$", "", System.Text.RegularExpressions.RegexOptions.Multiline).Replace("02U1 = 31", "02U1 = 66");
+                Gui.Run(form, "processWriteBtn_Click", 0, "Writing finished");
+                Gui.Answer("Discard and Read");
+                string back = Gui.Read(form, 0, "Read Runtime Completed");
+                Assert.Contains("UP02 = 77", back);
+                Assert.Contains("02U1 = 66", back);
+            }
+        }
+
+        [Fact]
         public void WriteStopsOnASyntaxErrorAndAsksOnAFirmwareMismatch()
         {
             using (var form = Gui.Start())
