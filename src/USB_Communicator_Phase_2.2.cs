@@ -140,12 +140,11 @@ namespace USB_COM_Phase_2
 					rdBox.ShowDialog();
 					if (GlobalVars.buttonValue == 1)	//save
 					{
-						// opCancelled is checked before saving for save, but after saving for save
-						// as. The second case lets a cancelled save-as dialog keep the current
-						// text.
+						// opCancelled is checked after saving, as for save as, so a cancelled
+						// save-as dialog keeps the current text.
+						fileSaveBtn_Click(null, null);
 						if (GlobalVars.opCancelled == 0)
 						{
-							fileSaveBtn_Click(null, null);
 							GlobalVars.openFileName = "";
 							Text = "EasySet";
 							rtbSH.Text = "";
@@ -435,6 +434,8 @@ namespace USB_COM_Phase_2
 				readRuntimeInProgress = 0;
 				readDefaultInProgress = 0;
 				readExtMemInProgress = 0;
+				// an earlier failed write does not count against this one
+				writeComplexError = 0;
 
 				if (cboST.SelectedIndex == 0)
 				{
@@ -478,7 +479,8 @@ namespace USB_COM_Phase_2
 				{
 					
 					rtb.ReadOnly = true;
-					rtb.SelectionStart = 0;
+					// Nothing is left selected, so clearing the selection deletes none of the text.
+					rtb.Select(0, 0);
 					// rtbSH is a snapshot of the editor. Sections and lines are parsed from it, so
 					// edits made during the write do not shift positions.
 					rtb.SelectedText = "";
@@ -502,7 +504,7 @@ namespace USB_COM_Phase_2
 					GlobalVars.nofRepeats = 0;
 					timer1.Start();
 					rtb.ReadOnly = true;
-					rtb.SelectionStart = 0;
+					rtb.Select(0, 0);
 					rtb.SelectedText = "";
 					rtbSH.Text = rtb.Text;
 					comm.WriteData("01 08 01 02");

@@ -57,13 +57,10 @@ namespace USB_COM_Phase_2
             appCreationDateIndex = rtbSH.Text.ToString().IndexOf("// Creation Date:");
             appCreatorNameIndex = rtbSH.Text.ToString().IndexOf("// Created by:");
 
-            // The application name must be at the header, else stop.
-            if (appNameIndex >= hiddenRtbAppConfigIndex)
+            // The application name must be at the header, else stop. A missing field (index -1)
+            // stops too.
+            if ((appNameIndex == -1) || (appNameIndex >= hiddenRtbAppConfigIndex))
             {
-                // The check uses >=, so a missing field (index -1) passes here.
-                // GetLineFromCharIndex(-1) then resolves to a line, and that line's text after its
-                // first colon is parsed as the name. So a missing field does not return -1; only a
-                // field placed after the '[' does.
                 return -1;
             }
 
@@ -160,7 +157,7 @@ namespace USB_COM_Phase_2
             dataExtracted.Length = 0;
 
             // The application number must be at the header, else stop.
-            if (appNumIndex >= hiddenRtbAppConfigIndex)
+            if ((appNumIndex == -1) || (appNumIndex >= hiddenRtbAppConfigIndex))
             {
                 // Returning here leaves the name already updated and the number, description, date
                 // and creator unchanged. Callers that ignore the result can show fields from two
@@ -249,7 +246,7 @@ namespace USB_COM_Phase_2
             dataExtracted.Length = 0;
 
             // The application description must be at the header, else stop.
-            if (appDescIndex >= hiddenRtbAppConfigIndex)
+            if ((appDescIndex == -1) || (appDescIndex >= hiddenRtbAppConfigIndex))
             {
                 return -1;
             }
@@ -335,7 +332,7 @@ namespace USB_COM_Phase_2
             dataExtracted.Length = 0;
 
             // The creation date must be at the header, else stop.
-            if (appCreationDateIndex >= hiddenRtbAppConfigIndex)
+            if ((appCreationDateIndex == -1) || (appCreationDateIndex >= hiddenRtbAppConfigIndex))
             {
                 return -1;
             }
@@ -400,7 +397,7 @@ namespace USB_COM_Phase_2
             dataExtracted.Length = 0;
 
             // The creator name must be at the header, else stop.
-            if (appCreatorNameIndex >= hiddenRtbAppConfigIndex)
+            if ((appCreatorNameIndex == -1) || (appCreatorNameIndex >= hiddenRtbAppConfigIndex))
             {
                 return -1;
             }

@@ -396,7 +396,8 @@ namespace USB_COM_Phase_2
 					string directory = string.Empty;
 					try
 					{
-						directory = Path.GetDirectoryName(GlobalVars.clinFilePath);
+						// A bare file name lies in the current folder.
+						directory = Path.GetDirectoryName(Path.GetFullPath(GlobalVars.clinFilePath));
 					}
 					catch (ArgumentException)
 					{

@@ -24,6 +24,7 @@ namespace USB_COM_Phase_2.Tests
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
+                WorkingDirectory = home,
             };
             start.EnvironmentVariables["HOME"] = home;
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
@@ -71,11 +72,12 @@ namespace USB_COM_Phase_2.Tests
         [Fact]
         public void ReadWritesTheAreaIntoTheFile()
         {
-            string output, file = Path.Combine(home, "a.conf"), ext = Path.Combine(home, "b.conf");
+            string output, file = Path.Combine(home, "a.conf");
             Assert.Equal(0, Run(out output, "-rf:" + file, "runtime"));
             Assert.Contains("01U0 = 20", File.ReadAllText(file));
-            Assert.Equal(0, Run(out output, "-rf:" + ext, "extmem2"));
-            Assert.Contains("01U0 = 140", File.ReadAllText(ext));
+            // a bare file name is a file in the current folder
+            Assert.Equal(0, Run(out output, "-rf:b.conf", "extmem2"));
+            Assert.Contains("01U0 = 140", File.ReadAllText(Path.Combine(home, "b.conf")));
         }
 
         [Fact]

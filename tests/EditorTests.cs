@@ -65,8 +65,11 @@ namespace USB_COM_Phase_2.Tests
         {
             using (var form = Gui.Start())
             {
-                Open(form, Write("a.conf", Conf));
                 var name = Gui.Get<TextBox>(form, "appInfoNameTextBox");
+                // a header without the field leaves it empty
+                Open(form, Write("a.conf", Conf.Replace("// Application Name: Pump A\n", "")));
+                Assert.Equal("", name.Text);
+                Open(form, Write("a.conf", Conf));
                 Assert.Equal("Pump A", name.Text);
                 Assert.Equal("7", Gui.Get<TextBox>(form, "appInfoNumberTextBox").Text);
                 Gui.Click(form, "appInfoNameTextBox_Enter");

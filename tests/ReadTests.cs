@@ -81,6 +81,20 @@ namespace USB_COM_Phase_2.Tests
         }
 
         [Fact]
+        public void ACancelledSaveBeforeAReadKeepsTheEdits()
+        {
+            using (var form = Gui.Start())
+            {
+                Gui.Editor(form).Text = "// notes";
+                Gui.Answer("Save");
+                var cancelled = Gui.Answer("Cancel");
+                Gui.Click(form, "processReadBtn_Click");
+                Assert.Equal("Please select the file to save the configuration to", cancelled());
+                Assert.Equal("// notes", Gui.Editor(form).Text);
+            }
+        }
+
+        [Fact]
         public void UpListsEachParameterOnce()
         {
             using (var form = Gui.Start())

@@ -27,6 +27,8 @@ namespace USB_COM_Phase_2.Tests
             Gui.Expert(form);
             string edited = Edit(Gui.Read(form, 0, "Read Runtime Completed"));
             Gui.Editor(form).Text = edited;
+            // text the user left selected stays
+            Gui.Editor(form).Select(0, 10);
             Assert.Equal(edited.Replace("\r\n", "\n"), Gui.Run(form, "processWriteBtn_Click", area, finished).Replace("\r\n", "\n"));
         }
 
@@ -86,6 +88,9 @@ namespace USB_COM_Phase_2.Tests
                     Gui.Editor(form).Text = bad;
                     Assert.Equal(bad.Replace("\r\n", "\n"), Gui.Run(form, "processWriteBtn_Click", 2, "Restore finished, write failed").Replace("\r\n", "\n"));
                 }
+                // a good write after them finishes as one
+                Gui.Editor(form).Text = text;
+                Gui.Run(form, "processWriteBtn_Click", 2, "Writing Ext 1 finished");
                 Gui.Answer("Discard and Read");
                 string back = Gui.Read(form, 0, "Read Runtime Completed");
                 Assert.Contains("UP01 = 21", back);
