@@ -212,7 +212,8 @@ namespace USB_COM_Phase_2
             // created it.
             _displayWindow.Invoke(new EventHandler(delegate
             {
-                _displayWindow.SelectedText = string.Empty;
+                // The new text goes at the end; text the user selected stays.
+                _displayWindow.Select(_displayWindow.TextLength, 0);
                 _displayWindow.SelectionFont = new Font(_displayWindow.SelectionFont, FontStyle.Regular);
                 // The MessageType value is used as the index into MessageColor, so Comment is
                 // green and Normal is black; a new enum member needs a matching color.

@@ -250,7 +250,7 @@ namespace USB_COM_Phase_2
 						if (cboPort.Items.Count > 0)
 						{
 							cboPort.SelectedIndex = 0;
-							GlobalVars.exeFilePath = Assembly.GetCallingAssembly().Location;
+							GlobalVars.exeFilePath = Assembly.GetExecutingAssembly().Location;
 							GlobalVars.plugUsbAfterStart = 1;
 							loadIniFile();
 						}

@@ -97,10 +97,12 @@ namespace USB_COM_Phase_2
                         responseString.Append("Prod_Series = TCX2\r\n");
                     GlobalVars.prodSeriesActual = 1;
                 }
-                else if (GlobalVars.discOnly == 0)
-                    responseString.Append("Prod_Series = Unknown\r\n");
                 else
+                {
+                    if (GlobalVars.discOnly == 0)
+                        responseString.Append("Prod_Series = Unknown\r\n");
                     GlobalVars.prodSeriesActual = 0;
+                }
                 if (GlobalVars.prodSeriesActual == 1)
                 {
                     if (GlobalVars.discOnly == 0)

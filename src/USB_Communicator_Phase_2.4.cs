@@ -274,9 +274,8 @@ namespace USB_COM_Phase_2
                             Console.WriteLine("Product series does not match. Can't continue.");
                             GlobalVars.retCode = -12;
                         }
-                        // This returns directly instead of breaking, so the noWrite cleanup after
-                        // the loop is skipped on a series mismatch.
-                        return -5;
+                        retVal = -5;
+                        break;
                     }
                     // Check version & revision
                     if ((GlobalVars.prodFVTBW != GlobalVars.prodFVActual) || (GlobalVars.prodFRTBW != GlobalVars.prodFRActual))

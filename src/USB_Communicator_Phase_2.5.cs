@@ -844,10 +844,8 @@ namespace USB_COM_Phase_2
              ***************************************************************************/
         private void appInfoDescTextBox_MouseHover(object sender, EventArgs e)
         {
-            // A new ToolTip component is created on every hover and is not disposed. Only the most
-            // recent one carries the current text.
-            System.Windows.Forms.ToolTip toolTip1 = new System.Windows.Forms.ToolTip();
-            toolTip1.SetToolTip(this.appInfoDescTextBox, this.appInfoDescTextBox.Text);
+            // One ToolTip component serves every hover.
+            appInfoToolTip.SetToolTip(this.appInfoDescTextBox, this.appInfoDescTextBox.Text);
         }
 
         /***************************************************************************
@@ -858,8 +856,7 @@ namespace USB_COM_Phase_2
              ***************************************************************************/
         private void appInfoNameTextBox_MouseHover(object sender, EventArgs e)
         {
-            System.Windows.Forms.ToolTip toolTip1 = new System.Windows.Forms.ToolTip();
-            toolTip1.SetToolTip(this.appInfoNameTextBox, this.appInfoNameTextBox.Text);
+            appInfoToolTip.SetToolTip(this.appInfoNameTextBox, this.appInfoNameTextBox.Text);
         }
 
         /***************************************************************************
@@ -870,8 +867,7 @@ namespace USB_COM_Phase_2
              ***************************************************************************/
         private void appInfoNumberTextBox_MouseHover(object sender, EventArgs e)
         {
-            System.Windows.Forms.ToolTip toolTip1 = new System.Windows.Forms.ToolTip();
-            toolTip1.SetToolTip(this.appInfoNumberTextBox, this.appInfoNumberTextBox.Text);
+            appInfoToolTip.SetToolTip(this.appInfoNumberTextBox, this.appInfoNumberTextBox.Text);
         }
 
         /***************************************************************************
@@ -1191,9 +1187,8 @@ namespace USB_COM_Phase_2
                         if (fileSaveAsBtn.Size.Width > 65)
                         {
                             this.fileEditorGB.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-                            // The second check, on width, sets the size again and overrides this
-                            // height choice. The result depends only on whether 755 ×
-                            // dpiMultiplier fits the screen width.
+                            // The second check, on width, sets the size again; it keeps the height
+                            // below the screen height when 700 × dpiMultiplier does not fit.
                             if ((700 * GlobalVars.dpiMultiplier) <= sHeight)
                             {
                                 this.Size = new System.Drawing.Size((int)((740 * GlobalVars.dpiMultiplier) - 12), (int)((700 * GlobalVars.dpiMultiplier) - 12));
@@ -1203,11 +1198,10 @@ namespace USB_COM_Phase_2
                                 this.Size = new System.Drawing.Size((int)((755 * GlobalVars.dpiMultiplier) - 12), sHeight - (int)(60 * GlobalVars.dpiMultiplier));
                             }
 
-                            if ((755 * GlobalVars.dpiMultiplier) <= sWidth)
+                            if (((755 * GlobalVars.dpiMultiplier) <= sWidth) && ((700 * GlobalVars.dpiMultiplier) <= sHeight))
                             {
-                                // When the width fits, the height is 700 × dpiMultiplier − 60. For
-                                // example, with 1.5 this gives 1050 − 60 = 990, which is not
-                                // limited by the screen height.
+                                // When the width and height fit, the height is 700 × dpiMultiplier
+                                // − 60. For example, with 1.5 this gives 1050 − 60 = 990.
                                 this.Size = new System.Drawing.Size((int)((755 * GlobalVars.dpiMultiplier) - 12), (int)((700 * GlobalVars.dpiMultiplier) - 60));
                             }
                             else

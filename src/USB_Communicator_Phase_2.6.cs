@@ -35,10 +35,11 @@ namespace USB_COM_Phase_2
             {
                 createBlankIni(executableDir);
             }
-            else if (this.rtbIni.Text.Length == 0)
+            if (this.rtbIni.Text.Length == 0)
             {
-                // The file is loaded only when the text box is still empty, so later calls reuse
-                // the text already held and only normalise line endings on this first load.
+                // The file, a blank one just written included, is loaded only when the text box is
+                // still empty, so later calls reuse the text already held and only normalise line
+                // endings on this first load.
                 var srRRBI = new System.IO.StreamReader(executableDir);
                 this.rtbIni.Text = srRRBI.ReadToEnd();
                 srRRBI.Close();

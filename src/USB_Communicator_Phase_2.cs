@@ -174,6 +174,9 @@ namespace USB_COM_Phase_2
         //screen dimension
         int sWidth, sHeight;
 
+        // tooltip of the application info text boxes
+        ToolTip appInfoToolTip = new ToolTip();
+
 		public USB_Communicator_Phase_2(string[] args)
 		{
 			if (args.Length != 0)
