@@ -400,7 +400,7 @@ namespace USB_COM_Phase_2
 					try
 					{
 						// A bare file name lies in the current folder.
-						directory = Path.GetDirectoryName(Path.GetFullPath(GlobalVars.clinFilePath));
+						directory = Path.GetDirectoryName(Path.Combine(Directory.GetCurrentDirectory(), GlobalVars.clinFilePath));
 					}
 					catch (ArgumentException)
 					{
