@@ -95,37 +95,37 @@ namespace USB_COM_Phase_2
         {
             // Frame layout: ':' start byte, two ASCII hex characters per payload byte, two for the
             // checksum, then CR LF. A 3-byte payload gives 1 + 6 + 2 + 2 = 11 bytes.
-            var temp = new byte[inByte.Length * 2 + 5];
+            var frame = new byte[inByte.Length * 2 + 5];
             byte tempASCIIH = 0;
             byte tempASCIIL = 0;
             int i = 0;
             int checkSum = 0;
 
             //SOPD character
-            temp[0] = 0x3A;
+            frame[0] = 0x3A;
 
             //convert payload to ASCII
             for (i = 0; i < inByte.Length; i++)
             {
                 checkSum += inByte[i];
                 ByteToASCII(inByte[i], &tempASCIIH, &tempASCIIL);
-                temp[i * 2 + 1] = tempASCIIH;
-                temp[i * 2 + 2] = tempASCIIL;
+                frame[i * 2 + 1] = tempASCIIH;
+                frame[i * 2 + 2] = tempASCIIL;
             }
 
             //take checksum and convert to ASCII
             checkSum = ~(checkSum - 1); // checksum
             // Only the low 8 bits of the negated sum are kept by the cast.
             ByteToASCII((byte)checkSum, &tempASCIIH, &tempASCIIL);
-            temp[i * 2 + 1] = tempASCIIH;
-            temp[i * 2 + 2] = tempASCIIL;
+            frame[i * 2 + 1] = tempASCIIH;
+            frame[i * 2 + 2] = tempASCIIL;
             // Moves i past the checksum pair so CR and LF land in the last two slots of the array.
             i++;
 
-            temp[i * 2 + 1] = 0x0D; //CR
-            temp[i * 2 + 2] = 0x0A; //LF
+            frame[i * 2 + 1] = 0x0D; //CR
+            frame[i * 2 + 2] = 0x0A; //LF
 
-            return temp;
+            return frame;
         }
 
         //hex ASCII conversion
@@ -263,7 +263,7 @@ namespace USB_COM_Phase_2
             // Each listed port is opened briefly and only ports that open are added, so ports held
             // by other programs are left out. This reuses comPort and leaves it closed, with its
             // PortName set to the last port tried.
-            int portIsAvailable = 0;
+            int portUnavailable = 0;
             foreach (string port in SerialPort.GetPortNames())
             {
                 try
@@ -273,15 +273,15 @@ namespace USB_COM_Phase_2
                 }
                 catch (System.Exception)
                 {
-                    portIsAvailable = 1; // Port is not avaiable
+                    portUnavailable = 1; // Port is not avaiable
                 }
 
                 comPort.Close(); // Close port
-                if (portIsAvailable == 0)
+                if (portUnavailable == 0)
                 {
                     ((ComboBox)obj).Items.Add(port);
                 }
-                portIsAvailable = 0; // reset port bo zero again
+                portUnavailable = 0; // reset port bo zero again
             }
         }
         #endregion
@@ -328,7 +328,7 @@ namespace USB_COM_Phase_2
             int bytes = comPort.BytesToRead;
             byte[] sub_buffer = new byte[bytes];
             byte[] to_process = new byte[bytes];
-            byte[] temp_arr2 = new byte[100];
+            byte[] message = new byte[100];
 
             int index;
             int i = 0;
@@ -414,21 +414,21 @@ namespace USB_COM_Phase_2
 
 
                         // copy message without start and end flys
-                        temp_arr2 = new byte[GlobalVars.eopdaIndex - GlobalVars.sopdIndex + 1];
+                        message = new byte[GlobalVars.eopdaIndex - GlobalVars.sopdIndex + 1];
                         i = 0;
                         for (index = GlobalVars.sopdIndex; index < GlobalVars.eopdaIndex + 1; index++)
                         {
-                            temp_arr2[i] = GlobalVars.inBuffer[index];
+                            message[i] = GlobalVars.inBuffer[index];
                             i++;
                         }
 
                         // resize inbuffer
                         Array.Resize<byte>(ref GlobalVars.inBuffer, 0);
-                        // resize temp_arr2
-                        Array.Resize<byte>(ref temp_arr2, i);
+                        // resize message
+                        Array.Resize<byte>(ref message, i);
 
                         // transfer message as inbuffer
-                        ArrayEx.Append<byte>(ref GlobalVars.inBuffer, temp_arr2);
+                        ArrayEx.Append<byte>(ref GlobalVars.inBuffer, message);
 
                         // message searching done
                         GlobalVars.packageSM = IDLE;

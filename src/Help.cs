@@ -67,8 +67,8 @@ namespace USB_COM_Phase_2
                 }
             }
 
-            int i = BitConverter.ToInt32(b, 60);
-            int secondsSince1970 = BitConverter.ToInt32(b, i + 8);
+            int peHeaderStart = BitConverter.ToInt32(b, 60);
+            int secondsSince1970 = BitConverter.ToInt32(b, peHeaderStart + 8);
             DateTime dt = new DateTime(1970, 1, 1, 0, 0, 0);
             dt = dt.AddSeconds(secondsSince1970);
             // Converts the UTC stamp to local time using the offset in force on that date.

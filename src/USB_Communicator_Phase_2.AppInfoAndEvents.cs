@@ -35,7 +35,7 @@ namespace USB_COM_Phase_2
             int colonCharIndex = 0;                     // Index of Colon Character Inside Copied and Processed Array
             int appParData = 0;                         // Retrieved line number of the parameter pertaining to app name, number or description
             string appParText = "";                     // Holds the Specific Line Defining the App Name, Desc or Number
-            int temp = 0;                               // Temporary variable used to remove control characters (returns) at the end of line
+            int charIndex = 0;                               // Index of the character scanned in appParText
             StringBuilder dataExtracted = new StringBuilder();  // Will contain our extracted data
 
             // Get text from loaded file
@@ -85,34 +85,34 @@ namespace USB_COM_Phase_2
             }
 
             // Colon index found, add one to begin processing after this character
-            temp = colonCharIndex + 1;
+            charIndex = colonCharIndex + 1;
 
             // Look for the beginning of the application name, application number and application description fields
-            for (; temp < appParText.Length; temp++)
+            for (; charIndex < appParText.Length; charIndex++)
             {
                 // Leading characters that are not letters or digits are skipped, not only
                 // whitespace. In "// Application Name:  -X1", the value starts at 'X', so a
                 // leading '-', '#' or quote is dropped.
-                if (char.IsLetterOrDigit(charString[temp]))         // If temp char is not a whitespace, it means we found the first alphanumeric character
+                if (char.IsLetterOrDigit(charString[charIndex]))         // If this char is not a whitespace, it means we found the first alphanumeric character
                 {
                     break;
                 }
             }
 
-            // temp reaching the end of the line means no letter or digit follows the colon. That
+            // charIndex reaching the end of the line means no letter or digit follows the colon. That
             // is handled the same way as an empty value.
-            if (temp < appParText.Length)
+            if (charIndex < appParText.Length)
             {
                 // Store application name in string
-                for (; temp < appParText.Length; temp++)
+                for (; charIndex < appParText.Length; charIndex++)
                 {
                     // The value runs to the first control character, so a trailing '\r' is left
                     // out. Trailing spaces are kept, because they are not control characters.
-                    if (Char.IsControl(charString[temp])) // If temp is controlChar, then exit.
+                    if (Char.IsControl(charString[charIndex])) // If this char is a control char, then exit.
                     {
                         break;
                     }
-                    dataExtracted.Append(charString[temp]);
+                    dataExtracted.Append(charString[charIndex]);
                 }
 
                 // Display and store it if not empty
@@ -183,25 +183,25 @@ namespace USB_COM_Phase_2
             }
 
             // Colon index found, add one to begin processing after this character
-            temp = colonCharIndex + 1;
-            for (; temp < appParText.Length; temp++)
+            charIndex = colonCharIndex + 1;
+            for (; charIndex < appParText.Length; charIndex++)
             {
-                if (char.IsLetterOrDigit(charString[temp]))         // If temp char is not a whitespace, it means we found the first alphanumeric character
+                if (char.IsLetterOrDigit(charString[charIndex]))         // If this char is not a whitespace, it means we found the first alphanumeric character
                 {
                     break;
                 }
             }
 
-            if (temp < appParText.Length)
+            if (charIndex < appParText.Length)
             {
                 // Store application number in string
-                for (; temp < appParText.Length; temp++)
+                for (; charIndex < appParText.Length; charIndex++)
                 {
-                    if (Char.IsControl(charString[temp])) // If temp is controlChar, then exit.
+                    if (Char.IsControl(charString[charIndex])) // If this char is a control char, then exit.
                     {
                         break;
                     }
-                    dataExtracted.Append(charString[temp]);
+                    dataExtracted.Append(charString[charIndex]);
                 }
 
                 // Display and store it if not empty
@@ -268,26 +268,26 @@ namespace USB_COM_Phase_2
             }
 
             // Colon index found, add one to begin processing after this character
-            temp = colonCharIndex + 1;
+            charIndex = colonCharIndex + 1;
 
-            for (; temp < appParText.Length; temp++)
+            for (; charIndex < appParText.Length; charIndex++)
             {
-                if (char.IsLetterOrDigit(charString[temp]))         // If temp char is not a whitespace, it means we found the first alphanumeric character
+                if (char.IsLetterOrDigit(charString[charIndex]))         // If this char is not a whitespace, it means we found the first alphanumeric character
                 {
                     break;
                 }
             }
 
-            if (temp < appParText.Length)
+            if (charIndex < appParText.Length)
             {
                 // Store application description in string
-                for (; temp < appParText.Length; temp++)
+                for (; charIndex < appParText.Length; charIndex++)
                 {
-                    if (Char.IsControl(charString[temp])) // If temp is controlChar, then exit.
+                    if (Char.IsControl(charString[charIndex])) // If this char is a control char, then exit.
                     {
                         break;
                     }
-                    dataExtracted.Append(charString[temp]);
+                    dataExtracted.Append(charString[charIndex]);
                 }
 
                 // Display and store it if not empty
@@ -354,26 +354,26 @@ namespace USB_COM_Phase_2
             }
 
             // Colon index found, add one to begin processing after this character
-            temp = colonCharIndex + 1;
+            charIndex = colonCharIndex + 1;
 
-            for (; temp < appParText.Length; temp++)
+            for (; charIndex < appParText.Length; charIndex++)
             {
-                if (char.IsLetterOrDigit(charString[temp]))         // If temp char is not a whitespace, it means we found the first alphanumeric character
+                if (char.IsLetterOrDigit(charString[charIndex]))         // If this char is not a whitespace, it means we found the first alphanumeric character
                 {
                     break;
                 }
             }
 
-            if (temp < appParText.Length)
+            if (charIndex < appParText.Length)
             {
                 // Store creation date in string
-                for (; temp < appParText.Length; temp++)
+                for (; charIndex < appParText.Length; charIndex++)
                 {
-                    if (Char.IsControl(charString[temp])) // If temp is controlChar, then exit.
+                    if (Char.IsControl(charString[charIndex])) // If this char is a control char, then exit.
                     {
                         break;
                     }
-                    dataExtracted.Append(charString[temp]);
+                    dataExtracted.Append(charString[charIndex]);
                 }
 
                 // Display and store it if not empty
@@ -419,26 +419,26 @@ namespace USB_COM_Phase_2
             }
 
             // Colon index found, add one to begin processing after this character
-            temp = colonCharIndex + 1;
+            charIndex = colonCharIndex + 1;
 
-            for (; temp < appParText.Length; temp++)
+            for (; charIndex < appParText.Length; charIndex++)
             {
-                if (char.IsLetterOrDigit(charString[temp]))         // If temp char is not a whitespace, it means we found the first alphanumeric character
+                if (char.IsLetterOrDigit(charString[charIndex]))         // If this char is not a whitespace, it means we found the first alphanumeric character
                 {
                     break;
                 }
             }
 
-            if (temp < appParText.Length)
+            if (charIndex < appParText.Length)
             {
                 // Store creator name in string
-                for (; temp < appParText.Length; temp++)
+                for (; charIndex < appParText.Length; charIndex++)
                 {
-                    if (Char.IsControl(charString[temp])) // If temp is controlChar, then exit.
+                    if (Char.IsControl(charString[charIndex])) // If this char is a control char, then exit.
                     {
                         break;
                     }
-                    dataExtracted.Append(charString[temp]);
+                    dataExtracted.Append(charString[charIndex]);
                 }
 
                 // Display and store it if not empty

@@ -961,7 +961,7 @@ namespace USB_COM_Phase_2
             int commentval;
             int equalval;
             int iter;
-            int parID = 0;
+            int valueStarted = 0;
             char[] sChars = new char[source.Length];
             StringBuilder sbK = new StringBuilder();
             StringBuilder sbV = new StringBuilder();
@@ -1000,15 +1000,15 @@ namespace USB_COM_Phase_2
                                 iter = equalval + 1;
                                 while (iter < source.Length)
                                 {
-                                    // parID makes the scan skip leading whitespace and stop at the
+                                    // valueStarted makes the scan skip leading whitespace and stop at the
                                     // first whitespace after the value. For example, "= 12 //x"
                                     // yields "12".
                                     if (!Char.IsWhiteSpace(sChars[iter]))
                                     {
                                         sbV.Append(sChars[iter]);
-                                        parID = 1;
+                                        valueStarted = 1;
                                     }
-                                    else if (parID == 1)
+                                    else if (valueStarted == 1)
                                         break;
                                     ++iter;
                                 }
@@ -1213,12 +1213,12 @@ namespace USB_COM_Phase_2
                 // Bit format
                 if ((format & 0xF) < 8)
                 {
-                    int iHelper = 0x1;
+                    int bitMask = 0x1;
                     for (int j = 0; j < (format & 0xf); j++)
                     {
-                        iHelper <<= 1;
+                        bitMask <<= 1;
                     }
-                    retVal = ((int)rawVal & iHelper) >> (format & 0xf);
+                    retVal = ((int)rawVal & bitMask) >> (format & 0xf);
                 }
                 else
                 {
@@ -1278,18 +1278,18 @@ namespace USB_COM_Phase_2
                 // Bit format
                 if ((format & 0xF) < 8)
                 {
-                    int iHelper = 0x1;
+                    int bitMask = 0x1;
                     for (int j = 0; j < (format & 0xf); j++)
                     {
-                        iHelper <<= 1;
+                        bitMask <<= 1;
                     }
                     if (rawVal == 1)
                     {
-                        retVal = (int)byteVal | iHelper;
+                        retVal = (int)byteVal | bitMask;
                     }
                     else
                     {
-                        retVal = (int)byteVal & ~(iHelper);
+                        retVal = (int)byteVal & ~(bitMask);
                     }
 
                 }

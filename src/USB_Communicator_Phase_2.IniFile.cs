@@ -28,19 +28,19 @@ namespace USB_COM_Phase_2
 
             string finalIniString = string.Empty;
 
-            String executableDir = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            executableDir += @"\EasySet.ini";
+            String iniFileLocation = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            iniFileLocation += @"\EasySet.ini";
 
-            if (File.Exists(executableDir) == false)
+            if (File.Exists(iniFileLocation) == false)
             {
-                createBlankIni(executableDir);
+                createBlankIni(iniFileLocation);
             }
             if (this.rtbIni.Text.Length == 0)
             {
                 // The file, a blank one just written included, is loaded only when the text box is
                 // still empty, so later calls reuse the text already held and only normalise line
                 // endings on this first load.
-                var srRRBI = new System.IO.StreamReader(executableDir);
+                var srRRBI = new System.IO.StreamReader(iniFileLocation);
                 this.rtbIni.Text = srRRBI.ReadToEnd();
                 srRRBI.Close();
 
@@ -127,7 +127,7 @@ namespace USB_COM_Phase_2
                 // still attempted.
                 try
                 {
-                    System.IO.File.Delete(executableDir);
+                    System.IO.File.Delete(iniFileLocation);
                 }
                 catch (System.Exception excep)
                 {
@@ -149,13 +149,13 @@ namespace USB_COM_Phase_2
                 finalIniString = strBuild.ToString().Replace("\n", "\r\n"); ;
 
                 // And the new file template will be cooked up with the necessary parameters filled in:
-                var sw = new System.IO.StreamWriter(executableDir);
+                var sw = new System.IO.StreamWriter(iniFileLocation);
                 sw.Write(finalIniString);
                 sw.Close();
 
                 // Hidden is added to the existing attributes with a bitwise OR so other attribute
                 // flags stay set.
-                System.IO.File.SetAttributes(executableDir, (System.IO.File.GetAttributes(executableDir) | System.IO.FileAttributes.Hidden));
+                System.IO.File.SetAttributes(iniFileLocation, (System.IO.File.GetAttributes(iniFileLocation) | System.IO.FileAttributes.Hidden));
             }
         }
 

@@ -287,9 +287,9 @@ namespace USB_COM_Phase_2
 							GlobalVars.dontRunTextColorChanger = false;
 							//clear buffers
 							Array.Resize(ref GlobalVars.inBuffer, 0);
-							tempString1 = "";
-							tempString2 = "";
-							tempString.Length = 0;
+							runtimeBackupText = "";
+							finalEditorText = "";
+							readText.Length = 0;
 
 							readRuntimeInProgress = 0;
 							readDefaultInProgress = 0;
@@ -427,9 +427,9 @@ namespace USB_COM_Phase_2
 				GlobalVars.inProgress = 1;
 
 				//clear buffers
-				tempString1 = "";
-				tempString2 = "";
-				tempString.Length = 0;
+				runtimeBackupText = "";
+				finalEditorText = "";
+				readText.Length = 0;
 
 				readRuntimeInProgress = 0;
 				readDefaultInProgress = 0;

@@ -874,20 +874,20 @@ namespace USB_COM_Phase_2
                             userStatusValueLabel.Text = statusTextBox.Text;
                             // When the runtime read is shown live, each finished section is
                             // appended to the visible editor. Otherwise it is collected in
-                            // tempString. The colour changer is suppressed while the text is
+                            // readText. The colour changer is suppressed while the text is
                             // replaced.
                             if ((readRuntimeInProgress == 1) && (rtbShow == 1))
                             {
                                 GlobalVars.dontRunTextColorChanger = true;
-                                string tempString11 = rtbSH.Text;
+                                string rtbSHText = rtbSH.Text;
                                 rtbSH.Text = "";
-                                tempString11 += responseString.ToString();
-                                rtbSH.Text = tempString11;
+                                rtbSHText += responseString.ToString();
+                                rtbSH.Text = rtbSHText;
                                 GlobalVars.dontRunTextColorChanger = false;
                             }
                             else
                             {
-                                tempString.Append(responseString);
+                                readText.Append(responseString);
                             }
                             responseString.Length = 0;
                             readCommandsIndex = 0;
@@ -963,15 +963,15 @@ namespace USB_COM_Phase_2
                             if ((readRuntimeInProgress == 1) && (rtbShow == 1))
                             {
                                 GlobalVars.dontRunTextColorChanger = true;
-                                string tempString12 = rtbSH.Text;
+                                string rtbSHText = rtbSH.Text;
                                 rtbSH.Text = "";
-                                tempString12 += responseString.ToString();
-                                rtbSH.Text = tempString12;
+                                rtbSHText += responseString.ToString();
+                                rtbSH.Text = rtbSHText;
                                 GlobalVars.dontRunTextColorChanger = false;
                             }
                             else
                             {
-                                tempString.Append(responseString);
+                                readText.Append(responseString);
                             }
                             responseString.Length = 0;
                             readCommandsIndex = 0;
@@ -1061,15 +1061,15 @@ namespace USB_COM_Phase_2
                             if ((readRuntimeInProgress == 1) && (rtbShow == 1))
                             {
                                 GlobalVars.dontRunTextColorChanger = true;
-                                string tempString13 = rtbSH.Text;
+                                string rtbSHText = rtbSH.Text;
                                 rtbSH.Text = "";
-                                tempString13 += responseString.ToString();
-                                rtbSH.Text = tempString13;
+                                rtbSHText += responseString.ToString();
+                                rtbSH.Text = rtbSHText;
                                 GlobalVars.dontRunTextColorChanger = false;
                             }
                             else
                             {
-                                tempString.Append(responseString);
+                                readText.Append(responseString);
                             }
                             responseString.Length = 0;
                             readCommandsIndex = 0;
@@ -1154,15 +1154,15 @@ namespace USB_COM_Phase_2
                             if ((readRuntimeInProgress == 1) && (rtbShow == 1))
                             {
                                 GlobalVars.dontRunTextColorChanger = true;
-                                string tempString14 = rtbSH.Text;
+                                string rtbSHText = rtbSH.Text;
                                 rtbSH.Text = "";
-                                tempString14 += responseString.ToString();
-                                rtbSH.Text = tempString14;
+                                rtbSHText += responseString.ToString();
+                                rtbSH.Text = rtbSHText;
                                 GlobalVars.dontRunTextColorChanger = false;
                             }
                             else
                             {
-                                tempString.Append(responseString);
+                                readText.Append(responseString);
                             }
                             responseString.Length = 0;
                             readCommandsIndex = 0;
@@ -1244,15 +1244,15 @@ namespace USB_COM_Phase_2
                             if ((readRuntimeInProgress == 1) && (rtbShow == 1))
                             {
                                 GlobalVars.dontRunTextColorChanger = true;
-                                string tempString15 = rtbSH.Text;
+                                string rtbSHText = rtbSH.Text;
                                 rtbSH.Text = "";
-                                tempString15 += responseString.ToString();
-                                rtbSH.Text = tempString15;
+                                rtbSHText += responseString.ToString();
+                                rtbSH.Text = rtbSHText;
                                 GlobalVars.dontRunTextColorChanger = false;
                             }
                             else
                             {
-                                tempString.Append(responseString);
+                                readText.Append(responseString);
                             }
                             responseString.Length = 0;
                             readCommandsIndex = 0;
@@ -1336,15 +1336,15 @@ namespace USB_COM_Phase_2
                             if ((readRuntimeInProgress == 1) && (rtbShow == 1))
                             {
                                 GlobalVars.dontRunTextColorChanger = true;
-                                string tempString16 = rtbSH.Text;
+                                string rtbSHText = rtbSH.Text;
                                 rtbSH.Text = "";
-                                tempString16 += responseString.ToString();
-                                rtbSH.Text = tempString16;
+                                rtbSHText += responseString.ToString();
+                                rtbSH.Text = rtbSHText;
                                 GlobalVars.dontRunTextColorChanger = false;
                             }
                             else
                             {
-                                tempString.Append(responseString);
+                                readText.Append(responseString);
                             }
                             responseString.Length = 0;
                             readCommandsIndex = 0;
@@ -1448,15 +1448,15 @@ namespace USB_COM_Phase_2
                                 if ((readRuntimeInProgress == 1) && (rtbShow == 1))
                                 {
                                     GlobalVars.dontRunTextColorChanger = true;
-                                    string tempString17 = rtbSH.Text;
+                                    string rtbSHText = rtbSH.Text;
                                     rtbSH.Text = "";
-                                    tempString17 += responseString.ToString();
-                                    rtbSH.Text = tempString17;
+                                    rtbSHText += responseString.ToString();
+                                    rtbSH.Text = rtbSHText;
                                     GlobalVars.dontRunTextColorChanger = false;
                                 }
                                 else
                                 {
-                                    tempString.Append(responseString);
+                                    readText.Append(responseString);
                                 }
                                 responseString.Length = 0;
                                 readCommandsIndex = 0;
@@ -1558,15 +1558,15 @@ namespace USB_COM_Phase_2
                                 if ((readRuntimeInProgress == 1) && (rtbShow == 1))
                                 {
                                     GlobalVars.dontRunTextColorChanger = true;
-                                    string tempString18 = rtbSH.Text;
+                                    string rtbSHText = rtbSH.Text;
                                     rtbSH.Text = "";
-                                    tempString18 += responseString.ToString();
-                                    rtbSH.Text = tempString18;
+                                    rtbSHText += responseString.ToString();
+                                    rtbSH.Text = rtbSHText;
                                     GlobalVars.dontRunTextColorChanger = false;
                                 }
                                 else
                                 {
-                                    tempString.Append(responseString);
+                                    readText.Append(responseString);
                                 }
                                 responseString.Length = 0;
                                 readCommandsIndex = 0;
@@ -2085,15 +2085,15 @@ namespace USB_COM_Phase_2
                             if ((readRuntimeInProgress == 1) && (rtbShow == 1))
                             {
                                 GlobalVars.dontRunTextColorChanger = true;
-                                string tempString19 = rtbSH.Text;
+                                string rtbSHText = rtbSH.Text;
                                 rtbSH.Text = "";
-                                tempString19 += responseString.ToString();
-                                rtbSH.Text = tempString19;
+                                rtbSHText += responseString.ToString();
+                                rtbSH.Text = rtbSHText;
                                 GlobalVars.dontRunTextColorChanger = false;
                             }
                             else
                             {
-                                tempString.Append(responseString);
+                                readText.Append(responseString);
                             }
                             responseString.Length = 0;
                             readCommandsIndex = 0;
@@ -2176,15 +2176,15 @@ namespace USB_COM_Phase_2
                                     if ((readRuntimeInProgress == 1) && (rtbShow == 1))
                                     {
                                         GlobalVars.dontRunTextColorChanger = true;
-                                        string tempString20 = rtbSH.Text;
+                                        string rtbSHText = rtbSH.Text;
                                         rtbSH.Text = "";
-                                        tempString20 += responseString.ToString();
-                                        rtbSH.Text = tempString20;
+                                        rtbSHText += responseString.ToString();
+                                        rtbSH.Text = rtbSHText;
                                         GlobalVars.dontRunTextColorChanger = false;
                                     }
                                     else
                                     {
-                                        tempString.Append(responseString);
+                                        readText.Append(responseString);
                                     }
                                     responseString.Length = 0;
                                     readCommandsIndex = 0;
@@ -2746,12 +2746,12 @@ namespace USB_COM_Phase_2
                         GlobalVars.inProgress = 1;
                         rtb.ReadOnly = true;
                         readComplexStageExecuted = 1;
-                        // The slot text just read is kept in tempString2. tempString1, the runtime
+                        // The slot text just read is kept in finalEditorText. runtimeBackupText, the runtime
                         // backup, is loaded into the hidden editor so writeAll writes it back.
-                        tempString2 = rtbSH.Text;
+                        finalEditorText = rtbSH.Text;
                         GlobalVars.dontRunTextColorChanger = true;
                         rtbSH.Text = "";
-                        rtbSH.Text = tempString1;
+                        rtbSH.Text = runtimeBackupText;
                         GlobalVars.dontRunTextColorChanger = false;
                         rtb.SelectionStart = 0;
                         rtb.SelectedText = "";
@@ -2768,8 +2768,8 @@ namespace USB_COM_Phase_2
                         // restores CO/OS. In command-line mode the file is saved.
                         rtb.Text = "";
                         rtbSH.Text = "";
-                        rtb.Text = tempString2;
-                        rtbSH.Text = tempString2;
+                        rtb.Text = finalEditorText;
+                        rtbSH.Text = finalEditorText;
                         GlobalVars.dontRunTextColorChanger = false;
                         textColorChange();
                         rtb.SelectionStart = 0;
@@ -2806,7 +2806,7 @@ namespace USB_COM_Phase_2
                         GlobalVars.dontRunTextColorChanger = true;
                         rtb.Text = "";
                         rtbSH.Text = "";
-                        rtbSH.Text = tempString1;
+                        rtbSH.Text = runtimeBackupText;
                         GlobalVars.dontRunTextColorChanger = false;
                         textColorChange();
                         rtb.SelectionStart = 0;
@@ -2906,12 +2906,12 @@ namespace USB_COM_Phase_2
                         rtb.ReadOnly = true;
                         writeComplexStageExecuted = 1;
                         respTimeOut = 100;
-                        // Stages 5 and 6 write the runtime backup from tempString1 back to the
-                        // device. The user's file text is kept in tempString2 so it can be shown
+                        // Stages 5 and 6 write the runtime backup from runtimeBackupText back to the
+                        // device. The user's file text is kept in finalEditorText so it can be shown
                         // again in stage 7.
-                        tempString2 = rtbSH.Text;
+                        finalEditorText = rtbSH.Text;
                         rtbSH.Text = "";
-                        rtbSH.Text = tempString1;
+                        rtbSH.Text = runtimeBackupText;
                         rtb.Text = rtbSH.Text;
                         textColorChange();
                         rtb.SelectionStart = 0;
@@ -2937,9 +2937,9 @@ namespace USB_COM_Phase_2
                         rtb.ReadOnly = true;
                         writeComplexStageExecuted = 1;
                         respTimeOut = 100;
-                        tempString2 = rtbSH.Text;
+                        finalEditorText = rtbSH.Text;
                         rtbSH.Text = "";
-                        rtbSH.Text = tempString1;
+                        rtbSH.Text = runtimeBackupText;
                         rtb.Text = rtbSH.Text;
                         textColorChange();
                         rtb.SelectionStart = 0;
@@ -2957,8 +2957,8 @@ namespace USB_COM_Phase_2
                         // sequence. The final status is set only when no error was recorded.
                         GlobalVars.dontRunTextColorChanger = true;
                         rtbSH.Text = "";
-                        rtbSH.Text = tempString2;
-                        rtb.Text = tempString2;
+                        rtbSH.Text = finalEditorText;
+                        rtb.Text = finalEditorText;
                         GlobalVars.dontRunTextColorChanger = false;
                         textColorChange();
                         rtb.SelectionStart = 0;
@@ -3068,10 +3068,10 @@ namespace USB_COM_Phase_2
                 if (rtbShow == 1)
                 {
                     GlobalVars.dontRunTextColorChanger = true;
-                    string tempString22 = rtbSH.Text;
+                    string rtbSHText = rtbSH.Text;
                     rtbSH.Text = "";
-                    tempString22 += responseString.ToString();
-                    rtbSH.Text = tempString22;
+                    rtbSHText += responseString.ToString();
+                    rtbSH.Text = rtbSHText;
                     // During a complex sequence, the main editor is not
                     // overwritten with the intermediate runtime text.
                     if ((readComplexInProgress == 0) && 
@@ -3093,12 +3093,12 @@ namespace USB_COM_Phase_2
                 }
                 else if (readRuntimeInProgress == 1)
                 {
-                    tempString.Append(responseString);
+                    readText.Append(responseString);
                     if (readComplexInProgress == 1)
                     {
                         if (readComplexStage == 1)
                         {
-                            tempString1 = tempString.ToString();
+                            runtimeBackupText = readText.ToString();
                             readComplexStage = 2;
                             readComplexStageExecuted = 0;
                         }
@@ -3106,7 +3106,7 @@ namespace USB_COM_Phase_2
                     else if ((writeComplexInProgress == 1) &&
                         (writeComplexStage == 1))
                     {
-                        tempString1 = tempString.ToString();
+                        runtimeBackupText = readText.ToString();
                         writeComplexStage = 2;
                         writeComplexStageExecuted = 0;
                         readAllInProgress = 0;
@@ -3116,11 +3116,11 @@ namespace USB_COM_Phase_2
             }
             else
             {
-                tempString.Append(responseString);
+                readText.Append(responseString);
                 if ((readComplexInProgress == 1) && 
                     (readComplexStage == 1))
                 {
-                    tempString1 = tempString.ToString();
+                    runtimeBackupText = readText.ToString();
                     readComplexStage = 2;
                     readComplexStageExecuted = 0;
                 }
@@ -3171,7 +3171,7 @@ namespace USB_COM_Phase_2
                 else if ((readComplexInProgress == 0) && 
                     (writeComplexInProgress == 0))
                 {
-                    rtb.Text = tempString.ToString();
+                    rtb.Text = readText.ToString();
                     GlobalVars.openFileName = GlobalVars.clinReadFilePath;
                     fileSaveBtn_Click(null, null);
                 }

@@ -92,7 +92,7 @@ namespace USB_COM_Phase_2
 
         // hex response variable
         StringBuilder responseString = new StringBuilder();
-        StringBuilder tempString = new StringBuilder();
+        StringBuilder readText = new StringBuilder();
 
         int readCommandsIndex = 0;
         int responsePending = 0;
@@ -115,8 +115,8 @@ namespace USB_COM_Phase_2
         List<string> readCommands = new List<string>();
         List<string> readCommandsDiscovery = new List<string>();
 
-        string tempString1 = "";
-        string tempString2 = "";
+        string runtimeBackupText = "";
+        string finalEditorText = "";
 
         // stopwatch to time response events
         Stopwatch stopwatch = new Stopwatch();
