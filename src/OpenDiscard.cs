@@ -36,7 +36,7 @@ namespace USB_COM_Phase_2
         {
             // Zero is taken as no choice made. Losing focus before a choice marks the operation as
             // cancelled.
-            if (GlobalVars.buttonValue == 0)
+            if (GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.none)
             {
                 GlobalVars.opCancelled = 1;
             }

@@ -17,19 +17,19 @@ namespace USB_COM_Phase_2
 
         private void quitSaveBtn_Click(object sender, EventArgs e)
         {
-            GlobalVars.buttonValue = 1;
+            GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.Save;
             this.Close();
         }
 
         private void quitSaveAsBtn_Click(object sender, EventArgs e)
         {
-            GlobalVars.buttonValue = 2;
+            GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.SaveAs;
             this.Close();
         }
 
         private void quitQuitBtn_Click(object sender, EventArgs e)
         {
-            GlobalVars.buttonValue = 3;
+            GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.Discard;
             this.Close();
         }
 
@@ -42,7 +42,7 @@ namespace USB_COM_Phase_2
             {
                 // Stops the Escape key reaching any other handler after the form closes.
                 e.SuppressKeyPress = true;
-                GlobalVars.buttonValue = 0;
+                GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.none;
                 GlobalVars.opCancelled = 0;
                 this.Close();
             }

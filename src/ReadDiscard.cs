@@ -19,7 +19,7 @@ namespace USB_COM_Phase_2
         {
             // Only buttonValue 0 counts as no choice, so callers should reset it to 0 before
             // showing this dialog.
-            if (GlobalVars.buttonValue == 0)
+            if (GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.none)
             {
                 GlobalVars.opCancelled = 1;
             }
@@ -27,21 +27,21 @@ namespace USB_COM_Phase_2
 
         private void readSaveBtn_Click(object sender, EventArgs e)
         {
-            GlobalVars.buttonValue = 1;
+            GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.Save;
             GlobalVars.opCancelled = 0;
             this.Close();
         }
 
         private void readSaveAsBtn_Click(object sender, EventArgs e)
         {
-            GlobalVars.buttonValue = 2;
+            GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.SaveAs;
             GlobalVars.opCancelled = 0;
             this.Close();
         }
 
         private void readReadBtn_Click(object sender, EventArgs e)
         {
-            GlobalVars.buttonValue = 3;
+            GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.Discard;
             GlobalVars.opCancelled = 0;
             this.Close();
         }
@@ -55,7 +55,7 @@ namespace USB_COM_Phase_2
             if (e.KeyCode == Keys.Escape)
             {
                 e.SuppressKeyPress = true;
-                GlobalVars.buttonValue = 0;
+                GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.none;
                 GlobalVars.opCancelled = 0;
                 this.Close();
             }

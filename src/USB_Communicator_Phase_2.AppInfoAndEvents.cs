@@ -1019,7 +1019,7 @@ namespace USB_COM_Phase_2
                         getLoadedFileProductFeatures();
 
                         // Execute write button if on user mode when file is loaded
-                        if (tabControl.SelectedIndex == 0)
+                        if (tabControl.SelectedIndex == USER)
                         {
                             // In user mode a dropped file is written to the device immediately.
                             // Passing null sender and null args requires that handler not to use
@@ -1103,7 +1103,7 @@ namespace USB_COM_Phase_2
         {
             // Tab index 0 is user mode. It uses a fixed size, read-only, non-resizable window
             // centred on the screen.
-            if (tabControl.SelectedIndex == 0)      // 0 == User Mode, 1 == Expert Mode
+            if (tabControl.SelectedIndex == USER)      // 0 == User Mode, 1 == Expert Mode
             {
                 rtb.ReadOnly = true;
                 rtb.AcceptsTab = false;
@@ -1143,19 +1143,19 @@ namespace USB_COM_Phase_2
                 {
                     // Invoke EnterExpert box
 
-                    GlobalVars.buttonValue = 0; // no answer yet, so closing with X cancels
+                    GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.none; // no answer yet, so closing with X cancels
                     EnterExpert exmode = new EnterExpert();
                     exmode.ShowDialog();
 
                 }
                 else
                 {
-                    GlobalVars.buttonValue = 1;
+                    GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.Yes;
                 }
 
                 // A buttonValue other than 1 means the user declined. The code switches back to
                 // tab 0, which raises this handler again for user mode before the code below runs.
-                if (GlobalVars.buttonValue == 1)
+                if (GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.Yes)
                 {
                     this.rtb.ReadOnly = false;
                     this.rtb.AcceptsTab = true;
@@ -1230,7 +1230,7 @@ namespace USB_COM_Phase_2
                 }
                 else
                 {
-                    tabControl.SelectedIndex = 0;
+                    tabControl.SelectedIndex = USER;
                     this.rtb.ReadOnly = true;
                     this.rtb.AcceptsTab = false;
                     this.MaximizeBox = false;

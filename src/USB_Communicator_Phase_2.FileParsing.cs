@@ -70,7 +70,7 @@ namespace USB_COM_Phase_2
         private int getSectionID(string sID)
         {
             if (sID == "UP")
-                return 0xA0;
+                return pwUP;
             else
                 if (sID == "TS")
                     return pwTS;
@@ -151,27 +151,27 @@ namespace USB_COM_Phase_2
                     if (GlobalVars.prodSeriesTBW == TCX2)
                     {
                         GlobalVars.psTBW = "TCX2";
-                        if (GlobalVars.prodTypeTBW == 0)
+                        if (GlobalVars.prodTypeTBW == t_40863)
                         {
                             GlobalVars.ptTBW = "40863";
                         }
-                        else if (GlobalVars.prodTypeTBW == 1)
+                        else if (GlobalVars.prodTypeTBW == t_14050)
                         {
                             GlobalVars.ptTBW = "14050";
                         }
-                        else if (GlobalVars.prodTypeTBW == 2)
+                        else if (GlobalVars.prodTypeTBW == t_13343)
                         {
                             GlobalVars.ptTBW = "13343";
                         }
-                        else if (GlobalVars.prodTypeTBW == 3)
+                        else if (GlobalVars.prodTypeTBW == t_13060)
                         {
                             GlobalVars.ptTBW = "13060";
                         }
-                        else if (GlobalVars.prodTypeTBW == 4)
+                        else if (GlobalVars.prodTypeTBW == t_14273)
                         {
                             GlobalVars.ptTBW = "14273";
                         }
-                        else if (GlobalVars.prodTypeTBW == 5)
+                        else if (GlobalVars.prodTypeTBW == t_24261)
                         {
                             GlobalVars.ptTBW = "24261";
                         }
@@ -188,27 +188,27 @@ namespace USB_COM_Phase_2
                     if (GlobalVars.prodSeriesActual == TCX2)
                     {
                         GlobalVars.psActual = "TCX2";
-                        if (GlobalVars.prodTypeActual == 0)
+                        if (GlobalVars.prodTypeActual == t_40863)
                         {
                             GlobalVars.ptActual = "40863";
                         }
-                        else if (GlobalVars.prodTypeActual == 1)
+                        else if (GlobalVars.prodTypeActual == t_14050)
                         {
                             GlobalVars.ptActual = "14050";
                         }
-                        else if (GlobalVars.prodTypeActual == 2)
+                        else if (GlobalVars.prodTypeActual == t_13343)
                         {
                             GlobalVars.ptActual = "13343";
                         }
-                        else if (GlobalVars.prodTypeActual == 3)
+                        else if (GlobalVars.prodTypeActual == t_13060)
                         {
                             GlobalVars.ptActual = "13060";
                         }
-                        else if (GlobalVars.prodTypeActual == 4)
+                        else if (GlobalVars.prodTypeActual == t_14273)
                         {
                             GlobalVars.ptActual = "14273";
                         }
-                        else if (GlobalVars.prodTypeActual == 5)
+                        else if (GlobalVars.prodTypeActual == t_24261)
                         {
                             GlobalVars.ptActual = "24261";
                         }
@@ -281,10 +281,10 @@ namespace USB_COM_Phase_2
                     if ((GlobalVars.prodFVTBW != GlobalVars.prodFVActual) || (GlobalVars.prodFRTBW != GlobalVars.prodFRActual))
                     {
                         LFtextBox.BackColor = Color.Yellow;
-                        GlobalVars.buttonValue = 0; // no answer yet, so closing with X cancels
+                        GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.none; // no answer yet, so closing with X cancels
                         WriteAnyway wa = new WriteAnyway();
                         wa.ShowDialog();
-                        if (GlobalVars.buttonValue == 2)
+                        if (GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.No)
                         {
                             GlobalVars.openFileName = "";
                             GlobalVars.fileName = "";
@@ -438,11 +438,11 @@ namespace USB_COM_Phase_2
                 this.processReadBtn.Enabled = true;
                 userModeReadBtn.Enabled = true;
                 GlobalVars.inProgress = 0;
-                if (GlobalVars.buttonValue != 2 && readComplexInProgress == 0 && writeComplexInProgress == 0)
+                if (GlobalVars.buttonValue != (int)GlobalVars.choiceClicked.No && readComplexInProgress == 0 && writeComplexInProgress == 0)
                 {
                     processWriteBtn.Enabled = true;
                 }
-                GlobalVars.buttonValue = 0;
+                GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.none;
                 portClose();
                 retVal = 1;
             }
@@ -629,27 +629,27 @@ namespace USB_COM_Phase_2
                         {
                             if (sParser == "40863")
                             {
-                                GlobalVars.prodTypeTBW = 0;
+                                GlobalVars.prodTypeTBW = t_40863;
                             }
                             else if (sParser == "13343")
                             {
-                                GlobalVars.prodTypeTBW = 2;
+                                GlobalVars.prodTypeTBW = t_13343;
                             }
                             else if (sParser == "13060")
                             {
-                                GlobalVars.prodTypeTBW = 3;
+                                GlobalVars.prodTypeTBW = t_13060;
                             }
                             else if (sParser == "14050")
                             {
-                                GlobalVars.prodTypeTBW = 1;
+                                GlobalVars.prodTypeTBW = t_14050;
                             }
                             else if (sParser == "14273")
                             {
-                                GlobalVars.prodTypeTBW = 4;
+                                GlobalVars.prodTypeTBW = t_14273;
                             }
                             else if (sParser == "24261")
                             {
-                                GlobalVars.prodTypeTBW = 5;
+                                GlobalVars.prodTypeTBW = t_24261;
                             }
                             else
                             {
@@ -1387,30 +1387,30 @@ namespace USB_COM_Phase_2
                     if (GlobalVars.prodSeriesTBW == TCX2)
                     {
                         GlobalVars.psTBW = "TCX2";
-                        if (GlobalVars.prodTypeTBW == 0)
+                        if (GlobalVars.prodTypeTBW == t_40863)
                         {
                             GlobalVars.ptTBW = "40863";
                         }
-                        else if (GlobalVars.prodTypeTBW == 1)
+                        else if (GlobalVars.prodTypeTBW == t_14050)
                         {
                             GlobalVars.ptTBW = "14050";
                         }
-                        else if (GlobalVars.prodTypeTBW == 2)
+                        else if (GlobalVars.prodTypeTBW == t_13343)
                         {
                             GlobalVars.ptTBW = "13343";
                         }
                         else
-                            if (GlobalVars.prodTypeTBW == 3)
+                            if (GlobalVars.prodTypeTBW == t_13060)
                             {
                                 GlobalVars.ptTBW = "13060";
                             }
                             else
-                                if (GlobalVars.prodTypeTBW == 4)
+                                if (GlobalVars.prodTypeTBW == t_14273)
                                 {
                                     GlobalVars.ptTBW = "14273";
                                 }
                                 else
-                                    if (GlobalVars.prodTypeTBW == 5)
+                                    if (GlobalVars.prodTypeTBW == t_24261)
                                     {
                                         GlobalVars.ptTBW = "24261";
                                     }

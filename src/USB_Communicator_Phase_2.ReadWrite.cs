@@ -106,17 +106,17 @@ namespace USB_COM_Phase_2
 			//sequence of text change check
 			if (GlobalVars.textChanged == 1 && GlobalVars.quitForced == 0 && GlobalVars.clineMode == 0)
 			{
-				GlobalVars.buttonValue = 0; // no answer yet, so closing with X cancels
+				GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.none; // no answer yet, so closing with X cancels
 				Quitting qf = new Quitting();
 				qf.ShowDialog();
 				// buttonValue is set by the Quitting dialog: 1 means save and 2 means save as. Any
 				// other value closes without saving.
-				if (GlobalVars.buttonValue == 1)
+				if (GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.Save)
 				{
 					//save changes
 					fileSaveBtn_Click(null, null);
 				}
-				else if (GlobalVars.buttonValue == 2)
+				else if (GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.SaveAs)
 				{
 					//save as
 					fileSaveAsBtn_Click(null, null);
@@ -135,10 +135,10 @@ namespace USB_COM_Phase_2
 			{
 				if ((GlobalVars.textChanged == 1) || (GlobalVars.openFileName != ""))
 				{
-					GlobalVars.buttonValue = 0; // no answer yet, so closing with X cancels
+					GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.none; // no answer yet, so closing with X cancels
 					ReadDiscard rdBox = new ReadDiscard();
 					rdBox.ShowDialog();
-					if (GlobalVars.buttonValue == 1)	//save
+					if (GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.Save)	//save
 					{
 						// opCancelled is checked after saving, as for save as, so a cancelled
 						// save-as dialog keeps the current text.
@@ -158,7 +158,7 @@ namespace USB_COM_Phase_2
 							GlobalVars.creatorUser = string.Empty;
 						}
 					}
-					else if (GlobalVars.buttonValue == 2) //save as
+					else if (GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.SaveAs) //save as
 					{
 						fileSaveAsBtn_Click(null, null);
 						if (GlobalVars.opCancelled == 0)
@@ -176,7 +176,7 @@ namespace USB_COM_Phase_2
 							GlobalVars.creatorUser = string.Empty;
 						}
 					}
-					else if (GlobalVars.buttonValue == 3)	//discard
+					else if (GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.Discard)	//discard
 					{
 						if (GlobalVars.keepHeader == 0)
 						{
@@ -229,7 +229,7 @@ namespace USB_COM_Phase_2
 						LFtextBox.BackColor = System.Drawing.SystemColors.Control;
 					}
 
-					GlobalVars.buttonValue = 0;
+					GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.none;
 				}
 
 				// Reading goes ahead when nothing was cancelled, or when there was no open file

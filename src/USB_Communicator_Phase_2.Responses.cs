@@ -90,12 +90,12 @@ namespace USB_COM_Phase_2
                     responseString.Append("[ProductFeat]\r\n");
                 }
                 // Payload byte 1 equal to 63 marks the only product series this code names.
-                // prodSeriesActual set to 1 is what allows discovery to continue further down.
+                // prodSeriesActual set to TCX2 is what allows discovery to continue further down.
                 if (GlobalVars.payload[1] == 63)
                 {
                     if (GlobalVars.discOnly == 0)
                         responseString.Append("Prod_Series = TCX2\r\n");
-                    GlobalVars.prodSeriesActual = 1;
+                    GlobalVars.prodSeriesActual = TCX2;
                 }
                 else
                 {
@@ -103,33 +103,33 @@ namespace USB_COM_Phase_2
                         responseString.Append("Prod_Series = Unknown\r\n");
                     GlobalVars.prodSeriesActual = 0;
                 }
-                if (GlobalVars.prodSeriesActual == 1)
+                if (GlobalVars.prodSeriesActual == TCX2)
                 {
                     if (GlobalVars.discOnly == 0)
                     {
                         // Payload byte 2 selects the product type. Values 0 to 5 map to the type
                         // numbers written here, and any other value is written as Unknown.
-                        if (GlobalVars.payload[2] == 0)
+                        if (GlobalVars.payload[2] == t_40863)
                         {
                             responseString.Append("Prod_Type = 40863\r\n");
                         }
-                        else if (GlobalVars.payload[2] == 1)
+                        else if (GlobalVars.payload[2] == t_14050)
                         {
                             responseString.Append("Prod_Type = 14050\r\n");
                         }
-                        else if (GlobalVars.payload[2] == 2)
+                        else if (GlobalVars.payload[2] == t_13343)
                         {
                             responseString.Append("Prod_Type = 13343\r\n");
                         }
-                        else if (GlobalVars.payload[2] == 3)
+                        else if (GlobalVars.payload[2] == t_13060)
                         {
                             responseString.Append("Prod_Type = 13060\r\n");
                         }
-                        else if (GlobalVars.payload[2] == 4)
+                        else if (GlobalVars.payload[2] == t_14273)
                         {
                             responseString.Append("Prod_Type = 14273\r\n");
                         }
-                        else if (GlobalVars.payload[2] == 5)
+                        else if (GlobalVars.payload[2] == t_24261)
                         {
                             responseString.Append("Prod_Type = 24261\r\n");
                         }
@@ -149,20 +149,20 @@ namespace USB_COM_Phase_2
                     // modes, because the device label below needs them either way.
                     GlobalVars.prodFVActual = GlobalVars.payload[3];
                     GlobalVars.prodFRActual = GlobalVars.payload[4];
-                if (GlobalVars.prodSeriesActual == 1)
+                if (GlobalVars.prodSeriesActual == TCX2)
                 {
                     GlobalVars.psActual = "TCX2";
-                    if (GlobalVars.prodTypeActual == 0)
+                    if (GlobalVars.prodTypeActual == t_40863)
                         GlobalVars.ptActual = "40863";
-                    else if (GlobalVars.prodTypeActual == 1)
+                    else if (GlobalVars.prodTypeActual == t_14050)
                         GlobalVars.ptActual = "14050";
-                    else if (GlobalVars.prodTypeActual == 2)
+                    else if (GlobalVars.prodTypeActual == t_13343)
                         GlobalVars.ptActual = "13343";
-                    else if (GlobalVars.prodTypeActual == 3)
+                    else if (GlobalVars.prodTypeActual == t_13060)
                         GlobalVars.ptActual = "13060";
-                    else if (GlobalVars.prodTypeActual == 4)
+                    else if (GlobalVars.prodTypeActual == t_14273)
                         GlobalVars.ptActual = "14273";
-                    else if (GlobalVars.prodTypeActual == 5)
+                    else if (GlobalVars.prodTypeActual == t_24261)
                         GlobalVars.ptActual = "24261";
                     else
                         GlobalVars.ptActual = "Unknown";
@@ -197,7 +197,7 @@ namespace USB_COM_Phase_2
                 }
             }
 
-            else if (cmdCode == 0)
+            else if (cmdCode == DISCOVERY)
             {
                 // Command code 0 carries the item counts packed as nibbles. For example,
                 // payload[2] = 0x35 gives UI = 5 and BI = 3, and payload[4] = 0x21 gives AO = 1
@@ -341,7 +341,7 @@ namespace USB_COM_Phase_2
             {
                 // During discovery, each section's reply gives its parameter count in the last
                 // payload byte. Together these counts size the read loops and the progress bar.
-                if (cmdCode == 0x90)
+                if (cmdCode == prUP)
                 {
                     nofUPpar = GlobalVars.payload[GlobalVars.payloadLen - 1];
                 }
@@ -1270,7 +1270,7 @@ namespace USB_COM_Phase_2
                         }
                     }
                 }
-                else if (cmdCode == 0x90)
+                else if (cmdCode == prUP)
                 {
                     if (headerPrinted == 0)
                     {
@@ -2263,7 +2263,7 @@ namespace USB_COM_Phase_2
             {
                 // Only command codes from 0xA0 upward end a write step. Lower codes reaching this
                 // branch are ignored, and responsePending stays set.
-                if (cmdCode >= 0xA0) //accept base write and base read data
+                if (cmdCode >= PW) //accept base write and base read data
                 {
                     responsePending = 0;
 
@@ -3162,7 +3162,7 @@ namespace USB_COM_Phase_2
             // On the first tab, a finished read is saved straight away. In
             // command-line mode, the save goes to the read path given on the
             // command line, and only outside complex sequences.
-            if (tabControl.SelectedIndex == 0)
+            if (tabControl.SelectedIndex == USER)
             {
                 if (GlobalVars.clineMode == 0)
                 {

@@ -492,15 +492,15 @@ namespace USB_COM_Phase_2
 			{
 				if (GlobalVars.textChanged == 1)
 				{
-					GlobalVars.buttonValue = 0; // no answer yet, so closing with X cancels
+					GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.none; // no answer yet, so closing with X cancels
 					Quitting quitting = new Quitting();
 					quitting.ShowDialog();
 					// Button value 1 saves to the current file and 2 asks for a new name; the form
 					// closes only if that save was not cancelled, otherwise the dialog state is
 					// reset so the form stays open.
-					if (GlobalVars.buttonValue == 1 || GlobalVars.buttonValue == 2)
+					if (GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.Save || GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.SaveAs)
 					{
-						if (GlobalVars.buttonValue == 1)
+						if (GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.Save)
 						{
 							fileSaveBtn_Click(null, null);
 						}
@@ -515,11 +515,11 @@ namespace USB_COM_Phase_2
 						}
 						else
 						{
-							GlobalVars.buttonValue = 0;
+							GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.none;
 							GlobalVars.opCancelled = 0;
 						}
 					}
-					else if (GlobalVars.buttonValue == 3)
+					else if (GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.Discard)
 					{
 						// Value 3 quits without saving; any other value leaves the form open.
 						GlobalVars.quitForced = 1;
@@ -558,20 +558,20 @@ namespace USB_COM_Phase_2
 			{
 				if (GlobalVars.textChanged == 1)
 				{
-					GlobalVars.buttonValue = 0; // no answer yet, so closing with X cancels
+					GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.none; // no answer yet, so closing with X cancels
 					OpenDiscard openDiscard = new OpenDiscard();
 					openDiscard.ShowDialog();
-					if (GlobalVars.buttonValue == 1)
+					if (GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.Save)
 					{
 						fileSaveBtn_Click(null, null);
 					}
-					else if (GlobalVars.buttonValue == 2)
+					else if (GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.SaveAs)
 					{
 						fileSaveAsBtn_Click(null, null);
 					}
 					// The button value is reset so a later quit or open dialog does not act on
 					// this answer.
-					GlobalVars.buttonValue = 0;
+					GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.none;
 				}
 
 				OpenFileDialog openDialog = new OpenFileDialog();

@@ -21,14 +21,14 @@ namespace USB_COM_Phase_2
 
         private void WAContinueBtn_Click(object sender, EventArgs e)
         {
-            GlobalVars.buttonValue = 1;
+            GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.Yes;
             GlobalVars.opCancelled = 0;
             this.Close();
         }
 
         private void WACancelBtn_Click(object sender, EventArgs e)
         {
-            GlobalVars.buttonValue = 2;
+            GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.No;
             GlobalVars.opCancelled = 0;
             this.Close();
         }
@@ -37,7 +37,7 @@ namespace USB_COM_Phase_2
         {
             // Only counts as a cancel when no button was pressed; a closing dialog raises
             // Deactivate after a button sets the value.
-            if(GlobalVars.buttonValue == 0) GlobalVars.opCancelled = 1;
+            if(GlobalVars.buttonValue == (int)GlobalVars.choiceClicked.none) GlobalVars.opCancelled = 1;
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace USB_COM_Phase_2
             {
                 // Stops the Escape key from being passed on after the dialog closes.
                 e.SuppressKeyPress = true;
-                GlobalVars.buttonValue = 2;
+                GlobalVars.buttonValue = (int)GlobalVars.choiceClicked.No;
                 GlobalVars.opCancelled = 0;
                 this.Close();
             }
