@@ -461,7 +461,6 @@ namespace USB_COM_Phase_2
             int iSeries = 0, iType = 0, iVer = 0, iRev = 0, iPos = 0, iComment = 0;
             int iLineNo = 0;
             string content = "";
-            string sTemp = "";
             int iCnt = 0;
             StringBuilder sb = new StringBuilder();
             string sParser = "";
@@ -1021,11 +1020,9 @@ namespace USB_COM_Phase_2
                                 }
                                 catch (FormatException)
                                 {
-                                    {
-                                        val = 0;
-                                        endIndex = source.Length;
-                                        return "-2";
-                                    }
+                                    val = 0;
+                                    endIndex = source.Length;
+                                    return "-2";
                                 }
                                 if (iVal >= 0 && iVal <= 255)
                                 {

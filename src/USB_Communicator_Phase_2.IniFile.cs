@@ -146,7 +146,7 @@ namespace USB_COM_Phase_2
 
                 // The rebuilt text uses "\n" internally; converting to "\r\n" here matches the
                 // line endings createBlankIni writes.
-                finalIniString = strBuild.ToString().Replace("\n", "\r\n"); ;
+                finalIniString = strBuild.ToString().Replace("\n", "\r\n");
 
                 // And the new file template will be cooked up with the necessary parameters filled in:
                 var sw = new System.IO.StreamWriter(iniFileLocation);

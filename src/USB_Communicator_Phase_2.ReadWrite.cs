@@ -549,10 +549,7 @@ namespace USB_COM_Phase_2
 			}
 			else
 			{
-				GlobalVars.openFileName = "";
-				GlobalVars.fileName = "";
-				GlobalVars.fileExt = "";
-				GlobalVars.fileSize = 0;
+				clearOpenedFile();
 			}
 		}
 

@@ -537,8 +537,8 @@ namespace USB_COM_Phase_2
                                 {
                                     // A write takes twice the discovery total, unless a complex
                                     // sequence has already set the maximum.
-                                    progressBar.Maximum = (int)(GlobalVars.pBarMaxValue * 2);
-                                    userProgressBar.Maximum = (int)progressBar.Maximum;
+                                    progressBar.Maximum = GlobalVars.pBarMaxValue * 2;
+                                    userProgressBar.Maximum = progressBar.Maximum;
                                 }
                                 GlobalVars.pBarMaxValue = progressBar.Maximum;
                                 statusTextBox.Text = "Writing " + GlobalVars.sectionID + "s in progress";
@@ -1374,12 +1374,12 @@ namespace USB_COM_Phase_2
                                 // The item prefix has a leading zero, for example 01U3 for item 1,
                                 // parameter 3.
                                 responseString.Append("0" + itemNumber.ToString() +
-                                (char)(85) + GlobalVars.payload[2].ToString()
+                                'U' + GlobalVars.payload[2].ToString()
                                     + " = " + getFormattedVal(GlobalVars.payload[4], GlobalVars.payload[3]) + "\t// " + "\r\n");
                             }
                             else
                             {
-                                responseString.Append(itemNumber.ToString() + (char)(85) + 
+                                responseString.Append(itemNumber.ToString() + 'U' + 
                                 GlobalVars.payload[2].ToString() + " = " + getFormattedVal(GlobalVars.payload[4],
                                 GlobalVars.payload[3]) + "\t// " + "\r\n");
                             }
@@ -2217,12 +2217,12 @@ namespace USB_COM_Phase_2
                             if (itemNumber < 10)
                             {
                                 responseString.Append("0" + itemNumber.ToString() +
-                                (char)(84) + GlobalVars.payload[2].ToString() + " = " + getFormattedVal(GlobalVars.payload[4],
+                                'T' + GlobalVars.payload[2].ToString() + " = " + getFormattedVal(GlobalVars.payload[4],
                                 GlobalVars.payload[3]) + "\t// " + "\r\n");
                             }
                             else
                             {
-                                responseString.Append(itemNumber.ToString() + (char)(84) +
+                                responseString.Append(itemNumber.ToString() + 'T' +
                                 GlobalVars.payload[2].ToString() + " = " + getFormattedVal(GlobalVars.payload[4],
                                 GlobalVars.payload[3]) + "\t// " + "\r\n");
                             }
@@ -2280,8 +2280,7 @@ namespace USB_COM_Phase_2
                         {
                             writeResult = writeAll(3);
                         }
-                        while ((writeResult >= -1) && (writeResult != 0) 
-                                                && (writeResult != -1));
+                        while (writeResult > 0);
 
                         // A return of 0 means writeAll has prepared the next key. readyTW then
                         // decides whether the read frame that comes before the write is sent now.
@@ -2348,8 +2347,8 @@ namespace USB_COM_Phase_2
                             writeAllInProgress = 0;
                             if ((readComplexInProgress == 0) && (writeComplexInProgress == 0))
                             {
-                                progressBar.Value = (int)(progressBar.Maximum);
-                                userProgressBar.Value = (int)(progressBar.Maximum);
+                                progressBar.Value = progressBar.Maximum;
+                                userProgressBar.Value = progressBar.Maximum;
                             }
                             fileOpenBtn.Enabled = true;
                             fileSaveBtn.Enabled = true;
